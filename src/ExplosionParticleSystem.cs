@@ -1,0 +1,70 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace GameStateManagement
+{
+    /// <summary>
+    /// Custom particle system for creating a class of colored
+    /// particles that flare out from the origin.
+    /// </summary>
+    class ExplosionParticleSystem : ParticleSystem
+    {
+        #region Load
+
+        public ExplosionParticleSystem(Game game, ContentManager content)
+            : base(game, content)
+        {
+        }
+
+        /// Set the texture, and other particle settings
+        /// that will be used by our particle system.
+        protected override void InitializeSettings(ParticleSettings settings)
+        {
+            settings.TextureName = "explosion";
+
+            settings.MaxParticles = 5000;
+
+            settings.Duration = TimeSpan.FromSeconds(2);
+
+            settings.DurationRandomness = 1;
+
+            settings.MinHorizontalVelocity = 4;
+            settings.MaxHorizontalVelocity = 6;
+            settings.MinVerticalVelocity = -3;
+            settings.MaxVerticalVelocity = 5;
+
+            settings.EndVelocity = 0;
+
+            settings.MinColor = Color.DarkGray;
+            settings.MaxColor = Color.Gray;
+
+            settings.MinRotateSpeed = -2;
+            settings.MaxRotateSpeed = 2;
+
+            settings.MinStartSize = 3;
+            settings.MaxStartSize = 3;
+
+            settings.MinEndSize = 15;
+            settings.MaxEndSize = 30;
+
+            // Use additive blending.
+            settings.SourceBlend = Blend.SourceAlpha;
+            settings.DestinationBlend = Blend.One;
+        }
+
+        #endregion
+        public void ManualDraw(GameTime gt)
+        {
+            AutoDraw = true;
+            base.Draw(gt);
+            AutoDraw = false;
+        }
+
+        public void SetAutoDrawMode(bool mode)
+        {
+            AutoDraw = mode;
+        }
+    }
+}
