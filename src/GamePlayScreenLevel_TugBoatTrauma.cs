@@ -7,12 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
 using GameStateManagement;
-using GameSessionManagement;
-using DrawMeshFromVerticesNamespace;
-using BoyAndGirlCharacter;
-using TrailingSystem;
-using Containers;
-using TriMeshHandling;
 
 namespace GameStateManagement
 {

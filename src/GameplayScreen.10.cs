@@ -4,30 +4,30 @@ namespace GameStateManagement
     {
         void CreateTankTreadSprite(Microsoft.Xna.Framework.Vector3 position)
         {
-            GameplayScreen.TankTreadSprite tankTreadSprite = new GameplayScreen.TankTreadSprite(this.ScreenManager, GameplayScreen.cameraViewMatrix, GameplayScreen.cameraProjectionMatrix, position, GameplayScreen.TankTreadTexture, Microsoft.Xna.Framework.Vector3.Up, 0.99f, Microsoft.Xna.Framework.Vector3.Forward, 1f, 1f, 5f, GameplayScreen.Millisecs);
+            GameplayScreen.TankTreadSprite tankTreadSprite = new GameplayScreen.TankTreadSprite(this.ScreenManager, cameraViewMatrix, cameraProjectionMatrix, position, TankTreadTexture, Microsoft.Xna.Framework.Vector3.Up, 0.99f, Microsoft.Xna.Framework.Vector3.Forward, 1f, 1f, 5f, Millisecs);
             tankTreadSprite.sprite.Move(new Microsoft.Xna.Framework.Vector3(0, 0.5f, 0));
-            GameplayScreen.TankTreadSprites.Add(tankTreadSprite);
+            TankTreadSprites.Add(tankTreadSprite);
         }
         void UpdateTankTreadSprites()
         {
-            foreach (GameplayScreen.TankTreadSprite tankTreadSprite in GameplayScreen.TankTreadSprites)
+            foreach (GameplayScreen.TankTreadSprite tankTreadSprite in TankTreadSprites)
             {
                 if (tankTreadSprite != null)
                 {
-                    tankTreadSprite.sprite.SetCamera(GameplayScreen.cameraViewMatrix);
-                    if (tankTreadSprite.TimeSinceStart > GameplayScreen.Millisecs + 1000)
+                    tankTreadSprite.sprite.SetCamera(cameraViewMatrix);
+                    if (tankTreadSprite.TimeSinceStart > Millisecs + 1000)
                     {
                         tankTreadSprite.sprite.Alpha -= 0.05f;
                     }
                 }
             }
-            for (int s = 0; s < GameplayScreen.PowerSprites.Count; s++)
+            for (int s = 0; s < PowerSprites.Count; s++)
             {
-                if (GameplayScreen.PowerSprites[s] != null)
+                if (PowerSprites[s] != null)
                 {
-                    if (GameplayScreen.PowerSprites[s].sprite.Alpha <= 0)
+                    if (PowerSprites[s].sprite.Alpha <= 0)
                     {
-                        GameplayScreen.PowerSprites.RemoveAt(s);
+                        PowerSprites.RemoveAt(s);
                         s--;
                     }
                 }
@@ -36,7 +36,7 @@ namespace GameStateManagement
         void DrawTankTreadSprites()
         {
             this.ScreenManager.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-            foreach (GameplayScreen.TankTreadSprite tankTreadSprite in GameplayScreen.TankTreadSprites)
+            foreach (GameplayScreen.TankTreadSprite tankTreadSprite in TankTreadSprites)
             {
                 tankTreadSprite.sprite.Draw();
             }
@@ -52,8 +52,8 @@ namespace GameStateManagement
                     basicEffect.PreferPerPixelLighting = true;
                     basicEffect.DiffuseColor = color;
                     basicEffect.World = rotation * Microsoft.Xna.Framework.Matrix.CreateScale(scale) * Microsoft.Xna.Framework.Matrix.CreateTranslation(pos);
-                    basicEffect.Projection = GameplayScreen.cameraProjectionMatrix;
-                    basicEffect.View = GameplayScreen.cameraViewMatrix;
+                    basicEffect.Projection = cameraProjectionMatrix;
+                    basicEffect.View = cameraViewMatrix;
                 }
                 modelMesh.Draw();
             }
@@ -71,8 +71,8 @@ namespace GameStateManagement
                     basicEffect.EmissiveColor = color;
                     basicEffect.Alpha = alpha;
                     basicEffect.World = rotation * Microsoft.Xna.Framework.Matrix.CreateScale(scale) * Microsoft.Xna.Framework.Matrix.CreateTranslation(pos);
-                    basicEffect.Projection = GameplayScreen.cameraProjectionMatrix;
-                    basicEffect.View = GameplayScreen.cameraViewMatrix;
+                    basicEffect.Projection = cameraProjectionMatrix;
+                    basicEffect.View = cameraViewMatrix;
                 }
                 modelMesh.Draw();
             }
@@ -86,24 +86,24 @@ namespace GameStateManagement
                     Microsoft.Xna.Framework.Graphics.BasicEffect basicEffect = (Microsoft.Xna.Framework.Graphics.BasicEffect)effect;
                     basicEffect.EnableDefaultLighting();
                     basicEffect.TextureEnabled = true;
-                    basicEffect.Texture = GameplayScreen.SkySphereTexture;
+                    basicEffect.Texture = SkySphereTexture;
                     basicEffect.PreferPerPixelLighting = true;
                     basicEffect.DiffuseColor = color;
                     basicEffect.World = rotation * Microsoft.Xna.Framework.Matrix.CreateScale(scale) * Microsoft.Xna.Framework.Matrix.CreateTranslation(pos);
-                    basicEffect.Projection = GameplayScreen.cameraProjectionMatrix;
-                    basicEffect.View = GameplayScreen.cameraViewMatrix;
+                    basicEffect.Projection = cameraProjectionMatrix;
+                    basicEffect.View = cameraViewMatrix;
                 }
                 modelMesh.Draw();
             }
         }
         void StartExplosionRumble()
         {
-            if (GameplayScreen.Options_RumbleMode != 0 || GameplayScreen.DemoMode || GameplayScreen.isNetworkGame || GameplayScreen.GAME_TYPE != 1)
+            if (Options_RumbleMode != 0 || DemoMode || isNetworkGame || GAME_TYPE != 1)
             {
                 return;
             }
             Microsoft.Xna.Framework.Input.GamePad.SetVibration(ControllingPlayer, 1.0f, 1.0f);
-            GameplayScreen.TimeSinceRumbleStarted = GameplayScreen.Millisecs;
+            TimeSinceRumbleStarted = Millisecs;
         }
         void EndExplosionRumble()
         {
@@ -143,11 +143,11 @@ namespace GameStateManagement
             float Y;
             float Z;
             float averageScale;
-            foreach (GameplayScreen.TankShard item in GameplayScreen.tankShardPool)
+            foreach (TankShard item in tankShardPool)
             {
                 if (item.poolAlive == false)
                 {
-                    randChance = GameplayScreen.random.Next(0, 10);
+                    randChance = random.Next(0, 10);
                     if (randChance > 5)
                     {
                         item.Type = 1;
@@ -162,7 +162,7 @@ namespace GameStateManagement
                     }
                     item.position = position;
                     item.position.Y += 1f;
-                    item.kind = GameplayScreen.random.Next(0, 3);
+                    item.kind = random.Next(0, 3);
                     if (item.kind < 1)
                     {
                         item.kind = 1;
@@ -172,51 +172,51 @@ namespace GameStateManagement
                         item.kind = 2;
                     }
                     //Velocity
-                    X = GameplayScreen.random.Next(25, 150);
+                    X = random.Next(25, 150);
                     X *= 0.01f;
-                    if (GameplayScreen.FlipCoin())
+                    if (FlipCoin())
                     {
                         X = -X;
                     }
-                    Z = GameplayScreen.random.Next(25, 150);
+                    Z = random.Next(25, 150);
                     Z *= 0.01f;
-                    if (GameplayScreen.FlipCoin())
+                    if (FlipCoin())
                     {
                         Z = -Z;
                     }
-                    Y = GameplayScreen.random.Next(150, 400);
+                    Y = random.Next(150, 400);
                     Y *= 0.01f;
                     X *= 0.1f;
                     Y *= 0.1f;
                     Z *= 0.1f;
                     item.velocity = new Microsoft.Xna.Framework.Vector3(X, Y, Z);
                     //Rotation and velocity
-                    X = GameplayScreen.random.Next(5, 25);
+                    X = random.Next(5, 25);
                     X *= 0.01f;
-                    if (GameplayScreen.FlipCoin())
+                    if (FlipCoin())
                     {
                         X = -X;
                     }
-                    Y = GameplayScreen.random.Next(5, 25);
+                    Y = random.Next(5, 25);
                     Y *= 0.01f;
-                    if (GameplayScreen.FlipCoin())
+                    if (FlipCoin())
                     {
                         Y = -Y;
                     }
-                    Z = GameplayScreen.random.Next(5, 25);
+                    Z = random.Next(5, 25);
                     Z *= 0.01f;
-                    if (GameplayScreen.FlipCoin())
+                    if (FlipCoin())
                     {
                         Z = -Z;
                     }
                     item.rotation = new Microsoft.Xna.Framework.Vector3(X, Y, Z);
                     item.rotation_velocity = new Microsoft.Xna.Framework.Vector3(X, Y, Z);
                     //Scale
-                    X = GameplayScreen.random.Next(15, GameplayScreen.NumBullets);
+                    X = random.Next(15, GameplayScreen.NumBullets);
                     X *= 0.01f;
-                    Y = GameplayScreen.random.Next(15, GameplayScreen.NumBullets);
+                    Y = random.Next(15, GameplayScreen.NumBullets);
                     Y *= 0.01f;
-                    Z = GameplayScreen.random.Next(15, GameplayScreen.NumBullets);
+                    Z = random.Next(15, GameplayScreen.NumBullets);
                     Z *= 0.01f;
                     item.scale = new Microsoft.Xna.Framework.Vector3(X, Y, Z);
                     averageScale = (item.scale.X + item.scale.Y + item.scale.Z) / 3;
@@ -224,12 +224,12 @@ namespace GameStateManagement
                     item.velocity *= 0.45f;
                     if (FromWho == 1)
                     {
-                        item.color = new Microsoft.Xna.Framework.Vector3((float)GameplayScreen.random.NextDouble() / 2);
+                        item.color = new Microsoft.Xna.Framework.Vector3((float)random.NextDouble() / 2);
                     }
                     if (FromWho == 2)
                     {
                         item.color = new Microsoft.Xna.Framework.Vector3(0.1f);
-                        item.color.Y = (float)GameplayScreen.random.NextDouble();
+                        item.color.Y = (float)random.NextDouble();
                         if (item.color.Y < 0.1f)
                         {
                             item.color.Y = 0.1f;
@@ -240,19 +240,19 @@ namespace GameStateManagement
                         }
                     }
                     item.Alpha = 1;
-                    item.TimeSinceStart = GameplayScreen.Millisecs;
+                    item.TimeSinceStart = Millisecs;
                     item.CanMove = true;
                     item.Alive = true;
                     item.poolAlive = true;
-                    GameplayScreen.TotalShadowedModels += 1;
-                    item.ID = GameplayScreen.TotalShadowedModels;
+                    TotalShadowedModels += 1;
+                    item.ID = TotalShadowedModels;
                     break;
                 }
             }
         }
         void UpdateTankShards()
         {
-            foreach (GameplayScreen.TankShard item in GameplayScreen.tankShardPool)
+            foreach (TankShard item in tankShardPool)
             {
                 if (item.poolAlive)
                 {
@@ -266,7 +266,7 @@ namespace GameStateManagement
                         item.position += item.velocity;
                         item.rotation += item.rotation_velocity;
                     }
-                    if (GameplayScreen.Millisecs > item.TimeSinceStart + 5000)
+                    if (Millisecs > item.TimeSinceStart + 5000)
                     {
                         item.Alpha -= 0.005f;
                     }
@@ -316,9 +316,9 @@ namespace GameStateManagement
         }
         void PlayChargeSound()
         {
-            if (GameplayScreen.DemoMode == false)
+            if (DemoMode == false)
             {
-                if (GameplayScreen.Options_TrumpetSoundMode == 0)
+                if (Options_TrumpetSoundMode == 0)
                 {
                     soundBank.PlayCue("Charge");
                 }
@@ -328,7 +328,7 @@ namespace GameStateManagement
         {
             string output = "";
             int currWorld = 0;
-            for (int crap = 0; crap < GameplayScreen.GAME_LEVEL; crap++)
+            for (int crap = 0; crap < GAME_LEVEL; crap++)
             {
                 currWorld++;
                 if (currWorld > 3)
@@ -412,56 +412,56 @@ namespace GameStateManagement
         }
         Microsoft.Xna.Framework.Graphics.Texture2D GetGroundTexture()
         {
-            Microsoft.Xna.Framework.Graphics.Texture2D ctext = GameplayScreen.GroundTex;
-            if (GameplayScreen.CurrentWorld == 1)
+            Microsoft.Xna.Framework.Graphics.Texture2D ctext = GroundTex;
+            if (CurrentWorld == 1)
             {
-                ctext = GameplayScreen.GroundTex2;
+                ctext = GroundTex2;
             }
             return ctext;
         }
         void SetCurrentTheme()
         {
-            GameplayScreen.CurrentWorldCounter++;
-            if (GameplayScreen.CurrentWorldCounter > 3)
+            CurrentWorldCounter++;
+            if (CurrentWorldCounter > 3)
             {
-                GameplayScreen.CurrentWorld += 1;
-                GameplayScreen.CurrentWorldCounter = 0;
-                if (GameplayScreen.CurrentWorld > 3)
+                CurrentWorld += 1;
+                CurrentWorldCounter = 0;
+                if (CurrentWorld > 3)
                 {
-                    GameplayScreen.CurrentWorld = 1;
+                    CurrentWorld = 1;
                 }
             }
             blockModel = null;
-            GameplayScreen.BlockTex1 = null;
-            switch (GameplayScreen.CurrentWorld)
+            BlockTex1 = null;
+            switch (CurrentWorld)
             {
                 case 1:
                     blockModel = content.Load<Microsoft.Xna.Framework.Graphics.Model>("pyramid1");
-                    GameplayScreen.BlockTex1 = content.Load<Microsoft.Xna.Framework.Graphics.Texture>("pyramid tex 5");
-                    GameplayScreen.GroundTex = null;
-                    GameplayScreen.GroundTex = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Earth or Stone_01");
-                    GameplayScreen.GroundSprite = null;
-                    GameplayScreen.GroundSprite = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, Microsoft.Xna.Framework.Vector3.Zero, GetGroundTexture(), Microsoft.Xna.Framework.Vector3.Up, 1.0f, Microsoft.Xna.Framework.Vector3.Forward, 3000, 3000, GroundSpriteTextureScale);
-                    GameplayScreen.GroundSprite.Move(new Microsoft.Xna.Framework.Vector3(0, -0.1f, 0));
+                    BlockTex1 = content.Load<Microsoft.Xna.Framework.Graphics.Texture>("pyramid tex 5");
+                    GroundTex = null;
+                    GroundTex = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Earth or Stone_01");
+                    GroundSprite = null;
+                    GroundSprite = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, Microsoft.Xna.Framework.Vector3.Zero, GetGroundTexture(), Microsoft.Xna.Framework.Vector3.Up, 1.0f, Microsoft.Xna.Framework.Vector3.Forward, 3000, 3000, GroundSpriteTextureScale);
+                    GroundSprite.Move(new Microsoft.Xna.Framework.Vector3(0, -0.1f, 0));
                     break;
                 case 3:
                     blockModel = content.Load<Microsoft.Xna.Framework.Graphics.Model>("defaultblock");
-                    GameplayScreen.BlockTex1 = content.Load<Microsoft.Xna.Framework.Graphics.Texture>("blocktech2");
-                    GameplayScreen.GroundTex = null;
-                    GameplayScreen.GroundTex = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("techworld_groundtex2");
-                    GameplayScreen.GroundSprite = null;
-                    GameplayScreen.GroundSprite = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, Microsoft.Xna.Framework.Vector3.Zero, GetGroundTexture(), Microsoft.Xna.Framework.Vector3.Up, 1.0f, Microsoft.Xna.Framework.Vector3.Forward, 3000, 3000, 1500);
-                    GameplayScreen.GroundSprite.Move(new Microsoft.Xna.Framework.Vector3(0, -0.1f, 0));
+                    BlockTex1 = content.Load<Microsoft.Xna.Framework.Graphics.Texture>("blocktech2");
+                    GroundTex = null;
+                    GroundTex = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("techworld_groundtex2");
+                    GroundSprite = null;
+                    GroundSprite = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, Microsoft.Xna.Framework.Vector3.Zero, GetGroundTexture(), Microsoft.Xna.Framework.Vector3.Up, 1.0f, Microsoft.Xna.Framework.Vector3.Forward, 3000, 3000, 1500);
+                    GroundSprite.Move(new Microsoft.Xna.Framework.Vector3(0, -0.1f, 0));
                     break;
                 case 2:
                     blockModel = content.Load<Microsoft.Xna.Framework.Graphics.Model>("snowman2");
-                    GameplayScreen.BlockTex1 = content.Load<Microsoft.Xna.Framework.Graphics.Texture>("snowroad");
-                    GameplayScreen.GroundTex = null;
-                    GameplayScreen.GroundTex = (Microsoft.Xna.Framework.Graphics.Texture2D)GameplayScreen.BlockTex1;
-                    GameplayScreen.GroundSprite = null;
-                    GameplayScreen.GroundSprite = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, Microsoft.Xna.Framework.Vector3.Zero, GetGroundTexture(), Microsoft.Xna.Framework.Vector3.Up, 1.0f, Microsoft.Xna.Framework.Vector3.Forward, 3000, 3000, 75);
-                    GameplayScreen.GroundSprite.Move(new Microsoft.Xna.Framework.Vector3(0, -0.1f, 0));
-                    foreach (GameplayScreen.Block item in GameplayScreen.blocks)
+                    BlockTex1 = content.Load<Microsoft.Xna.Framework.Graphics.Texture>("snowroad");
+                    GroundTex = null;
+                    GroundTex = (Microsoft.Xna.Framework.Graphics.Texture2D)BlockTex1;
+                    GroundSprite = null;
+                    GroundSprite = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, Microsoft.Xna.Framework.Vector3.Zero, GetGroundTexture(), Microsoft.Xna.Framework.Vector3.Up, 1.0f, Microsoft.Xna.Framework.Vector3.Forward, 3000, 3000, 75);
+                    GroundSprite.Move(new Microsoft.Xna.Framework.Vector3(0, -0.1f, 0));
+                    foreach (Block item in blocks)
                     {
                         item.position.Y -= 1.5f;
                     }
@@ -475,8 +475,8 @@ namespace GameStateManagement
             }
             foreach (GameplayScreen.Enemy c in enemies)
             {
-                GameplayScreen.TotalShadowedModels += 1;
-                c.smID = GameplayScreen.TotalShadowedModels;
+                TotalShadowedModels += 1;
+                c.smID = TotalShadowedModels;
                 ShadowedModel sm = new ShadowedModel();
                 sm.CreateShadowMap = true;
                 sm.DrawWithShadowMap = true;
@@ -488,7 +488,7 @@ namespace GameStateManagement
                 shadowedModels.Add(sm);
             }
             TotalBlocks = 0;
-            foreach (GameplayScreen.Block item in GameplayScreen.blocks)
+            foreach (Block item in blocks)
             {
                 item.ID = TotalBlocks;
                 TotalBlocks += 1;
@@ -497,25 +497,25 @@ namespace GameStateManagement
             SetPowerupsToShadowedModels();
             CreateGroundPlane();
             float mult = 1;
-            if (GameplayScreen.CurrentWorld == 3)
+            if (CurrentWorld == 3)
             {
-                GameplayScreen.SkySphereTexture = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("techworld_groundtex2");
+                SkySphereTexture = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("techworld_groundtex2");
                 mult = 20;
             }
-            if (GameplayScreen.CurrentWorld != 3)
+            if (CurrentWorld != 3)
             {
-                GameplayScreen.SkySphereTexture = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Clouds1");
+                SkySphereTexture = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Clouds1");
             }
-            GameplayScreen.SkyboxSprite = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, new Microsoft.Xna.Framework.Vector3(0, 750, -3000), GameplayScreen.SkySphereTexture, Microsoft.Xna.Framework.Vector3.Backward, 1.0f, Microsoft.Xna.Framework.Vector3.Up, 6000, 2000, mult);
-            GameplayScreen.SkyboxSprite2 = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, new Microsoft.Xna.Framework.Vector3(-3000, 750, 0), GameplayScreen.SkySphereTexture, Microsoft.Xna.Framework.Vector3.Right, 1.0f, Microsoft.Xna.Framework.Vector3.Up, 6000, 2000, mult);
-            GameplayScreen.SkyboxSprite3 = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, new Microsoft.Xna.Framework.Vector3(3000, 750, 0), GameplayScreen.SkySphereTexture, Microsoft.Xna.Framework.Vector3.Left, 1.0f, Microsoft.Xna.Framework.Vector3.Up, 6000, 2000, mult);
-            GameplayScreen.SkyboxSprite4 = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, new Microsoft.Xna.Framework.Vector3(0, 750, 3000), GameplayScreen.SkySphereTexture, Microsoft.Xna.Framework.Vector3.Forward, 1.0f, Microsoft.Xna.Framework.Vector3.Up, 6000, 2000, mult);
+            SkyboxSprite = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, new Microsoft.Xna.Framework.Vector3(0, 750, -3000), SkySphereTexture, Microsoft.Xna.Framework.Vector3.Backward, 1.0f, Microsoft.Xna.Framework.Vector3.Up, 6000, 2000, mult);
+            SkyboxSprite2 = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, new Microsoft.Xna.Framework.Vector3(-3000, 750, 0), SkySphereTexture, Microsoft.Xna.Framework.Vector3.Right, 1.0f, Microsoft.Xna.Framework.Vector3.Up, 6000, 2000, mult);
+            SkyboxSprite3 = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, new Microsoft.Xna.Framework.Vector3(3000, 750, 0), SkySphereTexture, Microsoft.Xna.Framework.Vector3.Left, 1.0f, Microsoft.Xna.Framework.Vector3.Up, 6000, 2000, mult);
+            SkyboxSprite4 = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, new Microsoft.Xna.Framework.Vector3(0, 750, 3000), SkySphereTexture, Microsoft.Xna.Framework.Vector3.Forward, 1.0f, Microsoft.Xna.Framework.Vector3.Up, 6000, 2000, mult);
             shadowComponent.SetParameters(shadowedModels);
-            shadowComponent.InitBlockInstances(ref GameplayScreen.blocks, GameplayScreen.CurrentWorld);
+            shadowComponent.InitBlockInstances(ref blocks, CurrentWorld);
         }
         void SetPelletsToShadowedModels()
         {
-            foreach (GameplayScreen.Pellet item in GameplayScreen.pellets)
+            foreach (GameplayScreen.Pellet item in pellets)
             {
                 ShadowedModel sm = new ShadowedModel();
                 sm.CreateShadowMap = true;
@@ -529,31 +529,31 @@ namespace GameStateManagement
         }
         void SetPowerupsToShadowedModels()
         {
-            foreach (GameplayScreen.PowerUp item in GameplayScreen.powerups)
+            foreach (GameplayScreen.PowerUp item in powerups)
             {
                 ShadowedModel sm = new ShadowedModel();
                 sm.CreateShadowMap = true;
                 sm.DrawWithShadowMap = true;
                 sm.ID = item.ID;
-                Microsoft.Xna.Framework.Graphics.Model model = GameplayScreen.powerupMoreBulletsModel;
-                Microsoft.Xna.Framework.Graphics.Texture2D tex = GameplayScreen.powerupMoreBulletsTexture;
+                Microsoft.Xna.Framework.Graphics.Model model = powerupMoreBulletsModel;
+                Microsoft.Xna.Framework.Graphics.Texture2D tex = powerupMoreBulletsTexture;
                 switch (item.Type)
                 {
                     case 1:
-                        model = GameplayScreen.powerupMoreBulletsModel;
-                        tex = GameplayScreen.powerupMoreBulletsTexture;
+                        model = powerupMoreBulletsModel;
+                        tex = powerupMoreBulletsTexture;
                         break;
                     case 2:
-                        model = GameplayScreen.powerupFastBulletModel;
-                        tex = GameplayScreen.powerupFastBulletsTexture;
+                        model = powerupFastBulletModel;
+                        tex = powerupFastBulletsTexture;
                         break;
                     case 3:
-                        model = GameplayScreen.powerupSpeedBoost;
-                        tex = GameplayScreen.powerupSpeedBoostTexture;
+                        model = powerupSpeedBoost;
+                        tex = powerupSpeedBoostTexture;
                         break;
                     case 4:
-                        model = GameplayScreen.powerupExtraLifeModel;
-                        tex = GameplayScreen.powerupSpeedBoostTexture;
+                        model = powerupExtraLifeModel;
+                        tex = powerupSpeedBoostTexture;
                         break;
                 }
                 sm.model = model;

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using GameStateManagement;
-using Sprites;
 #endregion
 
 namespace GameStateManagement
@@ -63,7 +62,7 @@ namespace GameStateManagement
             if (DemoMode) return;
             if (GAME_TYPE == 2)
             {
-                int cur = ScreenManager.Options[7]; cur++; ScreenManager.Options[7] = cur; ScreenManager.SaveOptions();
+                int cur = ScreenManager.Options[8]; cur++; ScreenManager.Options[8] = cur; ScreenManager.SaveOptions();
                 if (cur >= 10) awardComponent.GetAward("Alliance", Player1Index, Player1GamerTag, Player2GamerTag);
             }
         }
@@ -375,7 +374,8 @@ namespace GameStateManagement
                             WriteNetworkPacket_Pellets();
                         }
                         WriteNetworkPacket_Enemies();
-                        // We need to mark packet 45 here (player data)
+                        gamer.SendData(packetWriter, SendDataOptions.InOrder);
+                        // Player data goes in its own packet 45
                         packetWriter.Write(45);
                         foreach (Player player in players) // add player data for Host->Client message
                         {

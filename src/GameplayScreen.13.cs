@@ -558,7 +558,7 @@ namespace GameStateManagement
             foreach(LocalNetworkGamer g in networkSession.LocalGamers)
                 pI = g.SignedInGamer.PlayerIndex;
             
-            uLoadingScreen.Load(ScreenManager, true, new GameScreen[] {
+            LoadingScreen.Load(ScreenManager, true, new GameScreen[] {
                 new GameplayScreen(true),
                 //the "newhighscore passes true since it's a network game"
                 new HighScoreScreen(pI, true, networkSession)

@@ -70,13 +70,10 @@ namespace GameStateManagement
 			Options_BulletType=1;
 
 			if (DemoMode==false){
-			int num = 0;
             foreach (PlayerIndex item in (PlayerIndex[])Enum.GetValues(typeof(PlayerIndex)))
             {
-                num++;
-
 				GamePadState state = GamePad.GetState(item);
-                if (state.IsButtonDown(Buttons.RightShoulder) && prevGamePadState[num].IsButtonUp(Buttons.RightShoulder))
+                if (state.IsButtonDown(Buttons.RightShoulder) && prevCamPad[(int)item].IsButtonUp(Buttons.RightShoulder))
                 {
 					Options_CameraTypeMode++;
 					if (Options_CameraTypeMode>2){
@@ -89,6 +86,7 @@ namespace GameStateManagement
                     ScreenManager.Options[4]=Options_CameraTypeMode;
 					ScreenManager.SaveOptions();
                 }
+                prevCamPad[(int)item] = state;
             }
 			}
 			if (GAME_TYPE==2){
@@ -300,7 +298,7 @@ namespace GameStateManagement
 					}
 					
 					if (TimeMilli> TimeSinceLastDec+250){
-					TimeSinceLastDec = Millisecs;
+					TimeSinceLastDec = TimeMilli;
 					Time -= TimeStep;
 					}
 					UpdateHUD();
@@ -800,9 +798,9 @@ namespace GameStateManagement
 							redParticles.SetCamera(cameraViewMatrix, cameraShadowProjectionMatrix);
 							grayParticles.SetCamera(cameraViewMatrix, cameraShadowProjectionMatrix);
 							
-							foreach (PowerUpSprite p in PowerSprites){
-							p.sprite.SetCamera(cameraViewMatrix);
-							p.sprite.quadEffect.Projection = cameraShadowProjectionMatrix;
+							foreach (PowerUpSprite ps in PowerSprites){
+							ps.sprite.SetCamera(cameraViewMatrix);
+							ps.sprite.quadEffect.Projection = cameraShadowProjectionMatrix;
 							}
 					
 					}

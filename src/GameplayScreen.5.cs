@@ -161,7 +161,7 @@ namespace GameStateManagement
                             Player1Index, Player2Index, Player1GamerTag, Player2GamerTag, Player1Lives, Player2Lives, GAME_LEVEL, SCORE,
                             CurrentWorld, CurrentWorldCounter) } );
                     if (GAME_TYPE == 3)//Versus Game
-                        uLoadingScreen.Load(ScreenManager, true, new GameScreen[] { new GameplayScreen(
+                        LoadingScreen.Load(ScreenManager, true, new GameScreen[] { new GameplayScreen(
                             Player1GamerID, Player2GamerID, Player1GamerTag, Player2GamerTag, IsHost, networkSession, Player1Lives, Player2Lives, GAME_LEVEL, SCORE,
                             CurrentWorld, CurrentWorldCounter) });
                 }

@@ -47,6 +47,7 @@ namespace GameStateManagement
                                             }
                                             ControllingPlayer = (PlayerIndex)p;
                                             JustStartedGame = false;
+                                            HasSelectedPlayer = true;
                                         }
                                     }
                                 }

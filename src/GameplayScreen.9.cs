@@ -54,7 +54,7 @@ namespace GameStateManagement
                     {
                         effect.LightingEnabled = false;
                         effect.TextureEnabled = true;
-                        effect.Texture = BlockTex1;
+                        effect.Texture = (Texture2D)BlockTex1;
                         effect.DiffuseColor = new Vector3(0.5f, 0.5f, 0.5f);
                         effect.EmissiveColor = new Vector3(0.5f, 0.5f, 0.5f);
                         effect.Alpha = 1f;

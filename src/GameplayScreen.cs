@@ -40,7 +40,7 @@ namespace GameStateManagement
         int rollingAverageSampleValues = 100;
         RollingAverage rollingAverage;
         
-        NetworkQuality networkQuality = NetworkQuality.GOOD;
+        NetworkQuality networkQuality = NetworkQuality.Perfect;
         int Options_BulletType;
         
         Model missileModel;
@@ -174,6 +174,7 @@ namespace GameStateManagement
 
         PlayerIndex ControllingPlayer;
         GamePadState[] prevGamePadState = new GamePadState[3];
+        GamePadState[] prevCamPad = new GamePadState[4];
         GamePadState[] prevCheatState = new GamePadState[5];
         GamePadState[] LastStates = new GamePadState[5];
 

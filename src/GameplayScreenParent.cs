@@ -18,7 +18,6 @@ using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Audio;
 using SkinnedModel;
-using EasyStorage;
 
 namespace GameStateManagement
 {

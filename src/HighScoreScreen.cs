@@ -726,7 +726,7 @@ namespace GameStateManagement
 							
 							if (highlightLastScore == true && (hs.IsLocal == true))
 							{
-								if (hs.Gamer == HighscoreComponent.NameFromPlayer(whoDoneIt))
+								if (hs.Gamer == PlayerIndexExtensions.NameFromPlayer(whoDoneIt))
 								{
 									if (hs.When == lastScoreTime)
 									{

@@ -42,6 +42,12 @@ namespace GameStateManagement
         /// </summary>
         public PlayerIndex lastActiveIndex;
 
+        /// <summary>
+        /// Set by Update once a pad has been seen connected, so an unplugged pad can be told
+        /// from one that was never there.
+        /// </summary>
+        public readonly bool[] GamePadWasConnected;
+
         #endregion
 
         #region Initialization
@@ -57,6 +63,8 @@ namespace GameStateManagement
 
             LastKeyboardStates = new KeyboardState[MaxInputs];
             LastGamePadStates = new GamePadState[MaxInputs];
+
+            GamePadWasConnected = new bool[MaxInputs];
         }
 
 
@@ -129,6 +137,9 @@ namespace GameStateManagement
                 CurrentKeyboardStates[i] = Keyboard.GetState((PlayerIndex)i);
                 CurrentGamePadStates[i] = Joystick.GetState((PlayerIndex)i);
 
+                if (CurrentGamePadStates[i].IsConnected)
+                    GamePadWasConnected[i] = true;
+
             }
         }
 
@@ -156,6 +167,32 @@ namespace GameStateManagement
         {
             return (CurrentKeyboardStates[(int)playerIndex].IsKeyDown(key) &&
                     LastKeyboardStates[(int)playerIndex].IsKeyUp(key));
+        }
+
+
+        /// <summary>
+        /// Helper for checking if a key was pressed during this update by the controlling player,
+        /// or by any player when controllingPlayer is null; playerIndex reports who pressed it.
+        /// </summary>
+        public bool IsNewKeyPress(Keys key, PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
+        {
+            if (controllingPlayer.HasValue)
+            {
+                playerIndex = controllingPlayer.Value;
+                return IsNewKeyPress(key, playerIndex);
+            }
+
+            for (int i = 0; i < MaxInputs; i++)
+            {
+                if (IsNewKeyPress(key, (PlayerIndex)i))
+                {
+                    playerIndex = (PlayerIndex)i;
+                    return true;
+                }
+            }
+
+            playerIndex = PlayerIndex.One;
+            return false;
         }
 
 
@@ -192,6 +229,32 @@ namespace GameStateManagement
         }
 
         /// <summary>
+        /// Helper for checking if a button was pressed during this update by the controlling
+        /// player, or by any player when controllingPlayer is null; playerIndex reports who
+        /// pressed it.
+        /// </summary>
+        public bool IsNewButtonPress(Buttons button, PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
+        {
+            if (controllingPlayer.HasValue)
+            {
+                playerIndex = controllingPlayer.Value;
+                return IsNewButtonPress(button, playerIndex);
+            }
+
+            for (int i = 0; i < MaxInputs; i++)
+            {
+                if (IsNewButtonPress(button, (PlayerIndex)i))
+                {
+                    playerIndex = (PlayerIndex)i;
+                    return true;
+                }
+            }
+
+            playerIndex = PlayerIndex.One;
+            return false;
+        }
+
+        /// <summary>
         /// Checks for a "menu select" input action from a specific player,
         /// reading both the keyboard and the gamepad.
         /// </summary>
@@ -214,6 +277,56 @@ namespace GameStateManagement
             return (IsNewKeyPress(Keys.Escape, playerIndex) ||
                     IsNewButtonPress(Buttons.B, playerIndex) ||
                     IsNewButtonPress(Buttons.Back, playerIndex));
+        }
+
+        /// <summary>
+        /// Checks for a "menu cancel" input action from the controlling player, or from any
+        /// player when controllingPlayer is null; playerIndex reports who pressed it.
+        /// </summary>
+        public bool IsMenuCancel(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
+        {
+            return (IsNewKeyPress(Keys.Escape, controllingPlayer, out playerIndex) ||
+                    IsNewButtonPress(Buttons.B, controllingPlayer, out playerIndex) ||
+                    IsNewButtonPress(Buttons.Back, controllingPlayer, out playerIndex));
+        }
+
+        /// <summary>
+        /// Checks for a "menu left" input action from the controlling player, or from any player
+        /// when controllingPlayer is null.
+        /// </summary>
+        public bool IsMenuLeft(PlayerIndex? controllingPlayer)
+        {
+            PlayerIndex playerIndex;
+
+            return (IsNewKeyPress(Keys.Left, controllingPlayer, out playerIndex) ||
+                    IsNewButtonPress(Buttons.DPadLeft, controllingPlayer, out playerIndex) ||
+                    IsNewButtonPress(Buttons.LeftThumbstickLeft, controllingPlayer, out playerIndex));
+        }
+
+        /// <summary>
+        /// Checks for a "menu right" input action from the controlling player, or from any player
+        /// when controllingPlayer is null.
+        /// </summary>
+        public bool IsMenuRight(PlayerIndex? controllingPlayer)
+        {
+            PlayerIndex playerIndex;
+
+            return (IsNewKeyPress(Keys.Right, controllingPlayer, out playerIndex) ||
+                    IsNewButtonPress(Buttons.DPadRight, controllingPlayer, out playerIndex) ||
+                    IsNewButtonPress(Buttons.LeftThumbstickRight, controllingPlayer, out playerIndex));
+        }
+
+        /// <summary>
+        /// Checks for a "pause the game" input action from the controlling player, or from any
+        /// player when controllingPlayer is null.
+        /// </summary>
+        public bool IsPauseGame(PlayerIndex? controllingPlayer)
+        {
+            PlayerIndex playerIndex;
+
+            return (IsNewKeyPress(Keys.Escape, controllingPlayer, out playerIndex) ||
+                    IsNewButtonPress(Buttons.Back, controllingPlayer, out playerIndex) ||
+                    IsNewButtonPress(Buttons.Start, controllingPlayer, out playerIndex));
         }
 
         #endregion

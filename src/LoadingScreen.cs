@@ -197,6 +197,26 @@ namespace GameStateManagement
         }
 
         /// <summary>
+        /// Same flow as the first Load; the loading screen is controlled by the given pad and
+        /// hands it on to the screens it adds.
+        /// </summary>
+        public static void Load(ScreenManager screenManager, bool loadingIsSlow,
+                                PlayerIndex controllingPlayer,
+                                                   params GameScreen[] screensToLoad)
+        {
+            // Tell all the current screens to transition off.
+            foreach (GameScreen screen in screenManager.GetScreens())
+                screen.ExitScreen();
+
+            // Create and activate the loading screen.
+            LoadingScreen loadingScreen = new LoadingScreen(screenManager,
+                                                            loadingIsSlow,
+                                                            screensToLoad);
+
+            screenManager.AddScreen(loadingScreen, controllingPlayer);
+        }
+
+        /// <summary>
         /// Same flow as the first Load, but passes SayThankU to the constructor that can swap the
         /// message for the thank-you line.
         /// </summary>

@@ -222,6 +222,7 @@ namespace GameStateManagement
             //Lets see if we're done getting that game;
             if (JustWentToMarketplace && !Guide.IsVisible && !Guide.IsTrialMode)
             {
+                JustWentToMarketplace = false;
                 //Lets leave the game and go back to an updated main menu.
                 GameScreen[] screens = ScreenManager.GetScreens();
                 for (int x = 0; x < screens.Length; x++)

@@ -29,9 +29,14 @@ namespace GameStateManagement
         {
             get { return menuEntries; }
         }
-        List<MenuEntry> menuEntries = new List<MenuEntry>();
-        int selectedEntry = 0;
-        string menuTitle;
+        protected List<MenuEntry> menuEntries = new List<MenuEntry>();
+        protected int selectedEntry = 0;
+        protected string menuTitle;
+
+        /// <summary>
+        /// Index into ScreenManager.MenuTitles of the title image a subclass draws.
+        /// </summary>
+        protected int titleNumber;
         public bool DontCancelWhenNotInFocues = false;
 
         /// <summary>
@@ -98,6 +103,7 @@ namespace GameStateManagement
                         }
                         else
                         {
+                            menuEntries[selectedEntry].selectingPlayer = input.lastActiveIndex;
                             OnSelectEntry(selectedEntry);
                         }
                 }
@@ -107,7 +113,7 @@ namespace GameStateManagement
 				{
 					if (input.MenuCancel)
 					{
-						OnCancel();
+						OnCancel(input.lastActiveIndex);
 					}
 				}
 			}
@@ -118,7 +124,7 @@ namespace GameStateManagement
 				{
 					if (input.MenuCancel)
 					{
-						OnCancel();
+						OnCancel(input.lastActiveIndex);
 					}
 				}
 			}
@@ -150,6 +156,16 @@ namespace GameStateManagement
         protected virtual void OnCancel()
         {
             ExitScreen();
+        }
+
+
+        /// <summary>
+        /// The cancel input lands here with the pad that pressed it; the default goes on to
+        /// OnCancel(), so screens may override either step.
+        /// </summary>
+        protected virtual void OnCancel(PlayerIndex playerIndex)
+        {
+            OnCancel();
         }
 
 

@@ -25,7 +25,7 @@ namespace GameStateManagement
 
             // Hook up menu event handlers.
             local.Selected += LocalMenuEntrySelected;
-            back.Selected += delegate(object sender, EventArgs e)
+            back.Selected += delegate(object sender, PlayerIndexEventArgs e)
             {
                 ScreenManager.buttonComponent.ReleasePrompts();
                 foreach (GameScreen gs in ScreenManager.GetScreens())

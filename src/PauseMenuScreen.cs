@@ -49,6 +49,13 @@ namespace GameStateManagement
         bool FromMulti;
 
         /// <summary>
+        /// Single-player pause without a session.
+        /// </summary>
+        public PauseMenuScreen() : this(null, false, PlayerIndex.One, PlayerIndex.One, "", "")
+        {
+        }
+
+        /// <summary>
         /// Constructor.
         /// </summary>
         public PauseMenuScreen(NetworkSession netSession, bool fromMulit, PlayerIndex p1Index, PlayerIndex p2Index, string p1GT, string p2Gt) : base ("Paused")

@@ -112,8 +112,8 @@ namespace GameStateManagement
                     this.ScreenManager.SpriteBatch.DrawString(this.ScreenManager.Font, "Loading...", new Vector2(titlesafearea.X, titlesafearea.Y), Color.Red);
                     this.ScreenManager.SpriteBatch.End();
                     // The screen manager, true, and a new gameplay screen and main menu screen are
-                    // passed to uLoadingScreen.Load.
-                    uLoadingScreen.Load(this.ScreenManager, true, new GameplayScreen(true), new MainMenuScreen(true));
+                    // passed to LoadingScreen.Load.
+                    LoadingScreen.Load(this.ScreenManager, true, new GameplayScreen(true), new MainMenuScreen(true));
                 }
             }
 

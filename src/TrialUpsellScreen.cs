@@ -249,7 +249,7 @@ namespace GameStateManagement
                     }
                     else
                     {
-                        uLoadingScreen.Load(ScreenManager, true, true,
+                        LoadingScreen.Load(ScreenManager, true, true,
                             new GameplayScreen(gCP, gLives, gameLvl, gameSCR, gameCWRLD, gameCWRLDCNTR));
                     }
                 }

@@ -7,9 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
-using BEPUphysics.Entities;
-using BEPUphysics.Collidables;
-using BEPUphysics;
 
 namespace GameStateManagement
 {
