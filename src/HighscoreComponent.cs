@@ -291,8 +291,8 @@ namespace GameStateManagement
 
         /// <summary>
         /// Loads the tables once storage is ready, saves them when asked, and, while enabled,
-        /// runs the exchange. GameplayScreen also calls this directly at game over, even when the
-        /// component is disabled, so the exchange checks Enabled itself.
+        /// runs the exchange. GameplayScreen also calls this directly at game over, which may
+        /// happen while the component is disabled, so the exchange checks Enabled itself.
         /// </summary>
         public override void Update(GameTime gameTime)
         {
@@ -326,6 +326,15 @@ namespace GameStateManagement
             {
                 EndExchange();
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                EndExchange();
+            }
+            base.Dispose(disposing);
         }
 
         #endregion
@@ -384,12 +393,18 @@ namespace GameStateManagement
         /// Writes every table: the number of records, then for each its table, IsLocal and the
         /// fields of Highscore.Write. The file is written with a BinaryWriter of its own, because
         /// Highscore.Write needs a PacketWriter and Highscore.Encode separates the fields with ';',
-        /// which a surf track message may hold. Nothing is written before the file was read, so a
-        /// save can never replace scores not yet loaded.
+        /// which a surf track message may hold. The file is read first if it has not been yet
+        /// (Update does not run while the component is disabled, as during a network game), so a
+        /// save never replaces scores not yet loaded.
         /// </summary>
         void Save()
         {
-            if (!loaded || ScreenManager.storageDevice == null || !ScreenManager.storageDevice.IsConnected)
+            if (!loaded)
+            {
+                Load();
+            }
+
+            if (!loaded || !ScreenManager.storageDevice.IsConnected)
             {
                 return;
             }

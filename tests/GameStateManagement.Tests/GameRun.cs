@@ -36,6 +36,7 @@ namespace GameStateManagement.Tests
             Environment.SetEnvironmentVariable("XNA_SAVE_DIR", SaveFolder);
             Guide.SimulateTrialMode = !fullVersion;
             ScreenManager.Options = null;
+            GraphicsDevice.LastScreenLine = null;
             Console.SetOut(output);
             Game = new GameStateManagementGame();
             ScreenManager = Game.Components.OfType<ScreenManager>().Single();

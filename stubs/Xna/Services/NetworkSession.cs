@@ -36,7 +36,27 @@ namespace Microsoft.Xna.Framework.Net
 
         #region Events
 
-        public event EventHandler<GamerJoinedEventArgs> GamerJoined;
+        EventHandler<GamerJoinedEventArgs> gamerJoined;
+
+        /// <summary>
+        /// A handler added late is also told, on the next Update, of every gamer already in the session.
+        /// </summary>
+        public event EventHandler<GamerJoinedEventArgs> GamerJoined
+        {
+            add
+            {
+                lock (SyncRoot)
+                {
+                    gamerJoined += value;
+                    foreach (NetworkGamer gamer in allGamers)
+                    {
+                        NetworkGamer g = gamer;
+                        Queue(() => value(this, new GamerJoinedEventArgs(g)));
+                    }
+                }
+            }
+            remove { lock (SyncRoot) gamerJoined -= value; }
+        }
         public event EventHandler<GamerLeftEventArgs> GamerLeft;
         public event EventHandler<GameStartedEventArgs> GameStarted;
         public event EventHandler<GameEndedEventArgs> GameEnded;
@@ -500,7 +520,9 @@ namespace Microsoft.Xna.Framework.Net
             }
             gamers[entry] = gamer;
             allGamers.AddGamer(gamer);
-            Queue(() => Raise(GamerJoined, this, new GamerJoinedEventArgs(gamer)));
+            // Handlers added later hear of this gamer from their own replay.
+            EventHandler<GamerJoinedEventArgs> handlers = gamerJoined;
+            Queue(() => Raise(handlers, this, new GamerJoinedEventArgs(gamer)));
         }
 
         internal void GamerRemoved(GamerEntry entry)
