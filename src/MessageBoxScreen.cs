@@ -1,8 +1,10 @@
 /*
  * Shows a centered popup message over a darkened backdrop and turns one menu-select or menu-cancel
- * input into an Accepted or Cancelled event, after which the screen exits itself. A notice built
- * with closesItself (the network-game notices) also exits on its own after a few seconds, so that
- * play is not held up waiting for a press. DoRegularFont false draws long texts with the small font.
+ * input into an Accepted or Cancelled event, after which the screen exits itself. The constructor
+ * builds the final text, LoadContent fetches the shared gradient, HandleInput raises the event,
+ * and Draw sizes the background to the measured text. A notice built with closesItself (the
+ * network-game notices) also exits on its own after a few seconds, so that play is not held up
+ * waiting for a press. DoRegularFont false draws long texts with the small font.
  */
 #region Using Statements
 using System;
@@ -22,31 +24,31 @@ namespace GameStateManagement
         #region Fields
 
         /// <summary>
-        /// Full text shown in the box, including the usage lines when the constructor adds them.
+        /// Full text shown in the box, including the usage lines when the constructor adds them;
+        /// Draw measures this string to size the background.
         /// </summary>
         string message;
 
         /// <summary>
-        /// Stretched behind the text; it comes from the game's shared ContentManager.
+        /// Stretched behind the text; it comes from the game's shared ContentManager, so this
+        /// screen never unloads it.
         /// </summary>
         Texture2D gradientTexture;
 
-        /// <summary>
-        /// When set, the box exits by itself once it has been shown for closeTime.
-        /// </summary>
         bool closesItself;
         TimeSpan shownTime = TimeSpan.Zero;
         static readonly TimeSpan closeTime = TimeSpan.FromSeconds(3);
 
-        /// <summary>
-        /// When false the message is drawn with ScreenManager.Font_Small instead of Font.
-        /// </summary>
         public bool DoRegularFont = true;
 
         #endregion
 
         #region Events
 
+        /// <summary>
+        /// Raised with EventArgs.Empty from HandleInput; with no subscriber the event is skipped,
+        /// but the screen still exits.
+        /// </summary>
         public event EventHandler<EventArgs> Accepted;
         public event EventHandler<EventArgs> Cancelled;
 
@@ -57,14 +59,11 @@ namespace GameStateManagement
 
         public MessageBoxScreen(string message) : this(message, true) { }
 
-        /// <summary>
-        /// Constructor automatically includes the standard "A=ok, B=cancel"
-        /// usage text prompt.
-        /// </summary>
         public MessageBoxScreen(string message, bool includeUsageText) : this(message, includeUsageText, false) { }
 
         /// <summary>
-        /// closesItself makes a notice that exits on its own after a few seconds.
+        /// Constructor automatically includes the standard "A=ok, B=cancel"
+        /// usage text prompt.
         /// </summary>
         public MessageBoxScreen(string message, bool includeUsageText, bool closesItself)
         {
@@ -79,6 +78,8 @@ namespace GameStateManagement
 
             this.closesItself = closesItself;
 
+            // As a popup, the screens beneath keep drawing, and Draw darkens them instead of
+            // replacing them.
             IsPopup = true;
             TransitionOnTime = TimeSpan.FromSeconds(0.2);
             TransitionOffTime = TimeSpan.FromSeconds(0.2);
@@ -88,6 +89,8 @@ namespace GameStateManagement
         /// <summary>
         /// Loads graphics content for this screen. This uses the shared ContentManager
         /// provided by the Game class, so the content will remain loaded forever.
+        /// Whenever a subsequent MessageBoxScreen tries to load this same content,
+        /// it will just get back another reference to the already loaded data.
         /// </summary>
         public override void LoadContent()
         {
@@ -106,12 +109,15 @@ namespace GameStateManagement
         /// </summary>
         public override void HandleInput(InputState input)
         {
+            // Select is checked first, so if select and cancel are both true in the same update
+            // only Accepted is raised.
             if (input.MenuSelect)
             {
                 // Raise the accepted event, then exit the message box.
                 if (Accepted != null)
                     Accepted(this, EventArgs.Empty);
 
+                // Handlers run before ExitScreen starts the 0.2 second transition off.
                 ExitScreen();
             }
             else if (input.MenuCancel)
@@ -125,9 +131,6 @@ namespace GameStateManagement
         }
 
 
-        /// <summary>
-        /// Counts how long a self-closing notice has been shown and exits it when its time is up.
-        /// </summary>
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
@@ -161,15 +164,20 @@ namespace GameStateManagement
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
             Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
             Vector2 textSize = font.MeasureString(message);
+            // For a 1280x720 viewport and 400x100 text this gives (440, 310); the background then
+            // pads 32 pixels left and right and 16 top and bottom, giving a 464x132 rectangle at
+            // (408, 294).
             Vector2 textPosition = (viewportSize - textSize) / 2;
 
             // The background includes a border somewhat larger than the text itself.
             Rectangle backgroundRectangle = new Rectangle((int)textPosition.X - 32, (int)textPosition.Y - 16, (int)textSize.X + 64, (int)textSize.Y + 32);
 
-            // Fade the popup alpha during transitions.
+            // A white tint keeps the texture and text colors, while TransitionAlpha as alpha fades
+            // both with the transition.
             Color color = new Color(255, 255, 255, TransitionAlpha);
             spriteBatch.Begin();
 
+            // The background is drawn first so the text lands on top within the same batch.
             spriteBatch.Draw(gradientTexture, backgroundRectangle, color);
             spriteBatch.DrawString(font, message, textPosition, color);
 
