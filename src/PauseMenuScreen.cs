@@ -217,6 +217,7 @@ namespace GameStateManagement
                 // arguments, which builds its entries without the unlock option.
                 if (!Guide.IsVisible && !Guide.IsTrialMode)
                 {
+                    JustWentToMarketplace = false;
                     foreach (GameScreen screen in ScreenManager.GetScreens())
                     {
                         if (screen is PauseMenuScreen)
