@@ -57,6 +57,7 @@ namespace GameStateManagement
         {
             // Create our menu entries.
             titleNumber = 4;
+            Type = 2; // B backs out
 
             // Must equal the number of goal texts and of cases in StartChallenge, because the
             // selected index is used directly in both.

@@ -18,6 +18,7 @@ namespace GameStateManagement
             : base("Credits")
         {
             titleNumber = 3;
+            Type = 2; // B backs out
             
             MenuEntry blank = new MenuEntry(string.Empty);
             blank.Selected += OnCancel;

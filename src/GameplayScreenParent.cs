@@ -1512,7 +1512,7 @@ namespace GameStateManagement
                     {
                         scorePos.Y += 74;
                         // Percentage uses integer maths, for example 7 of 15 gives 700/15 = 46%.
-                        spriteBatch.DrawString(gameFont, (boyds.numBoydsPassedTotal.ToString() + "  (" + ((boyds.numBoydsPassedTotal * 100) / boyds.boydsInLevel) + "%)"), scorePos,
+                        spriteBatch.DrawString(gameFont, (boyds.numBoydsPassedTotal.ToString() + "  (" + ((boyds.numBoydsPassedTotal * 100) / Math.Max(boyds.boydsInLevel, 1)) + "%)"), scorePos,
                             Color.White, 0, Vector2.Zero, 0.5f, SpriteEffects.None, 0);
                         if (gameStateCounter > 140)
                         {

@@ -18,6 +18,7 @@ namespace GameStateManagement
             : base("How to Play 2")
         {
             titleNumber = 2;
+            Type = 2; // B backs out
             this.previousScreen = previousScreen;
             MenuEntry entry1 = new MenuEntry("");
             entry1.Selected += NextScreenSelected;

@@ -27,6 +27,7 @@ namespace GameStateManagement
             : base("How to Play 2")
         {
             titleNumber = 2;
+            Type = 2; // B backs out
             this.previousScreen = previousScreen;
 
 

@@ -17,6 +17,7 @@ namespace GameStateManagement
         {
             // Create our menu entries.
             titleNumber = 2; /* How to Play image */
+            Type = 2; // B backs out
             MenuEntry nextScreenMenuEntry = new MenuEntry("");
 
             // Hook up menu event handlers.

@@ -19,6 +19,7 @@ namespace GameStateManagement
             : base("Level Select")
         {
             titleNumber = 4;
+            Type = 2; // B backs out
 
             MenuEntry TugBoatTraumaMenuEntry = new MenuEntry(trackNames[0]);
             MenuEntry IceWithThatMenuEntry = new MenuEntry(trackNames[1]);
