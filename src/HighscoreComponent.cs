@@ -56,7 +56,7 @@ namespace GameStateManagement
         /// Time between two exchanges, time a hosted session stays open for others to find, and
         /// time spent in a joined session before leaving it.
         /// </summary>
-        static readonly TimeSpan RetryTime = TimeSpan.FromSeconds(30);
+        internal static readonly TimeSpan RetryTime = TimeSpan.FromSeconds(30);
         static readonly TimeSpan HostTime = TimeSpan.FromSeconds(60);
         static readonly TimeSpan JoinTime = TimeSpan.FromSeconds(5);
 
