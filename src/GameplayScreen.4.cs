@@ -156,7 +156,7 @@ namespace GameStateManagement
             }
 
 			if (DemoMode==false) {
-            if (GAME_TYPE == 1)
+            if (GAME_TYPE == 1 && !GameIsPaused)
             {
                 int Dude = 0;
                 foreach (Player p in players)
@@ -191,7 +191,7 @@ namespace GameStateManagement
 					dude2 = true;
 					p.Invincible=true;
 					
-					float time = GetCurrentInvinTime(p.InvincabilityTime.Milliseconds);
+					float time = GetCurrentInvinTime((int)p.InvincabilityTime.TotalMilliseconds);
 					
 					if (Environment.TickCount>p.TimeSinceParticle + time){
 						p.TimeSinceParticle=Environment.TickCount;

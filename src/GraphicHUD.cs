@@ -126,9 +126,14 @@ namespace GameStateManagement
             e.HasValue = true;
         }
 
+        /// <summary>
+        /// Removes every row. A game left from its pause menu (Restart, Quit) never unpauses
+        /// the HUD, so the next game's rows start unpaused.
+        /// </summary>
         public void ClearHUDElements()
         {
             elements.Clear();
+            paused = false;
         }
 
         /// <summary>
