@@ -156,7 +156,7 @@ namespace GameStateManagement
             }
 
 			if (DemoMode==false) {
-            if (GAME_TYPE == 1 && !GameIsPaused)
+            if (GAME_TYPE == 1)
             {
                 int Dude = 0;
                 foreach (Player p in players)

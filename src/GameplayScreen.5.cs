@@ -319,6 +319,7 @@ namespace GameStateManagement
 
                 Warlord = true;
                 Pacifist = true;//initialized in case player is 1x1
+                WEAPONLESS = true;
 
 
                 #endregion//End Level Creation

@@ -117,6 +117,23 @@ namespace GameStateManagement.Tests
             }
         }
 
+        [Fact]
+        public void WeaponlessIsJudgedLevelByLevel()
+        {
+            using (var run = new GameRun(fullVersion: true))
+            {
+                GameplayScreen game = SinglePlayerTests.StartSinglePlayer(run);
+                SetField(game, "WEAPONLESS", false);          // a power-up taken on level 1
+                run.Press("DPadLeft");
+                SinglePlayerTests.CompleteLevel(run, game);
+                Assert.DoesNotContain(Awards(run), a => a.Title == "Weaponless" && a.HasGotten);
+
+                run.Press("wait 30", "DPadLeft");
+                SinglePlayerTests.CompleteLevel(run, game);
+                Assert.Contains(Awards(run), a => a.Title == "Weaponless" && a.HasGotten);
+            }
+        }
+
         static List<AwardComponent.Award> Awards(GameRun run) =>
             run.Game.Components.OfType<AwardComponent>().Single().AwardList;
     }

@@ -56,7 +56,7 @@ namespace GameStateManagement.Tests
         /// Destructo-Cam option (2 = Never) before the game reads it. Unless told otherwise the tank
         /// is shielded from the enemies, which play at random, for a minute of play.
         /// </summary>
-        static GameplayScreen StartSinglePlayer(GameRun run, int destructoCam = 0, bool shield = true)
+        internal static GameplayScreen StartSinglePlayer(GameRun run, int destructoCam = 0, bool shield = true)
         {
             run.UntilScreen("RenneTia.com", 10);
             run.Press("A");
@@ -84,7 +84,7 @@ namespace GameStateManagement.Tests
         }
 
         /// <summary>Collects every pellet and continues from the "Level complete" box.</summary>
-        static void CompleteLevel(GameRun run, GameplayScreen g)
+        internal static void CompleteLevel(GameRun run, GameplayScreen g)
         {
             CollectPellets(run, g);
             run.UntilScreen("Level complete", 60);
