@@ -110,8 +110,7 @@ namespace GameStateManagement
                             p.position = packetReader.ReadVector3();
                             pellets.Add(p);
                         }
-                        Warlord = false;
-                        
+
                         SetPelletsToShadowedModels();
 
                         WriteNetworkPacket_ClientRecievedPellets();
@@ -159,6 +158,9 @@ namespace GameStateManagement
                     {
                         if (e.id == ID) //client-client
                         {
+                            // The host keeps the score: a kill made on the other console counts once.
+                            if (IsHost && e.Alive && !e.NeedsToDie)
+                                SCORE += NumBullets;
                             e.NeedsToDie = true;
                         }
                     }
@@ -176,6 +178,8 @@ namespace GameStateManagement
                         if (p.position == pos)
                             if (p.Type == ptype)
                             {
+                                if (IsHost && p.Alive)
+                                    SCORE += 25;
                                 p.Alive = false;
                                 shadowComponent.RemoveModel(p.ID, shadowedModels);
                                 WEAPONLESS = false;
@@ -221,6 +225,8 @@ namespace GameStateManagement
                     {
                         if (p.position == pos)
                         {
+                            if (IsHost && p.Alive)
+                                SCORE += 25;
                             p.Alive = false;
                             shadowComponent.RemoveModel(p.ID, shadowedModels);
                             Warlord = false;
@@ -406,7 +412,6 @@ namespace GameStateManagement
             packetWriter.Write((int)RecieveMode.SET_PELLETS);
 
             packetWriter.Write(pellets.Count);
-            Warlord = false;
             foreach (Pellet p in pellets)
             {
                 packetWriter.Write(p.position);
@@ -541,6 +546,10 @@ namespace GameStateManagement
 
         void NetworkGameOver(GameTime gameTime)
         {
+            // Both consoles keep reporting the game over while this screen transitions off.
+            if (IsExiting)
+                return;
+
             UpdateAwards_GameEnd();
 
             soundBank.PlayCue("Game Over");

@@ -411,7 +411,6 @@ namespace GameStateManagement
         void SessionEndedEventHandler(object sender, NetworkSessionEndedEventArgs e)
         {
             errorMessage = e.EndReason.ToString();
-            networkSession.Dispose();
             networkSession = null;
         }
 

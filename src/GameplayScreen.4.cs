@@ -69,7 +69,7 @@ namespace GameStateManagement
 	
 			Options_BulletType=1;
 
-			if (DemoMode==false){
+			if (DemoMode==false && GAME_TYPE!=2){
             foreach (PlayerIndex item in (PlayerIndex[])Enum.GetValues(typeof(PlayerIndex)))
             {
 				GamePadState state = GamePad.GetState(item);

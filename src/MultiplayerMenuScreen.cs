@@ -72,7 +72,8 @@ namespace GameStateManagement
         private void LocalMenuEntrySelected(object sender, EventArgs e)
         {
 			ScreenManager.buttonComponent.ReleasePrompts(true);
-            ExitScreen();
+            // Removed at once: unloading later would release the prompts the next screen adds.
+            ScreenManager.RemoveScreen(this);
 			ScreenManager.AddScreen(new MultiplayerSignInScreen());
         }
         #endregion
@@ -138,7 +139,7 @@ namespace GameStateManagement
                     {
                         GameScreen screen = new CreateOrFindSessionScreen(sessionType);
 
-                        ExitScreen();
+                        ScreenManager.RemoveScreen(this);
 
                         ScreenManager.AddScreen(screen, playerIndex);
                     };

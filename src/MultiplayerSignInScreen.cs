@@ -173,6 +173,12 @@ namespace GameStateManagement
                     }
                 }
             }
+            else
+            {
+                // Kept current under a message box, so the press that closes it is not new here.
+                for (int index = 1; index <= 4; index++)
+                    prevGamePadState[index] = GamePad.GetState((PlayerIndex)(index - 1));
+            }
         }
 
         private bool CheckIfEveryoneIsSignedIn()

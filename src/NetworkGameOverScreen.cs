@@ -89,7 +89,7 @@ namespace GameStateManagement
                 bool doTheyBeatU = false;
                 int CurrentTime = Environment.TickCount;
 
-                for (PlayerIndex i = new PlayerIndex(); (int)i < 3; ++i)
+                for (PlayerIndex i = new PlayerIndex(); (int)i < 4; ++i)
                 {
                     GamePadState currentState = GamePad.GetState(i);
                     if (!lockedIn)

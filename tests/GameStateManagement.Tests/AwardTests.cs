@@ -93,7 +93,7 @@ namespace GameStateManagement.Tests
                 run.UntilScreen("Player 2 does not have a signed in profile!", 60);
                 run.Frames(40);
                 run.Press("A");
-                run.Press("A", "Start");                         // the box's A also un-readied player 1
+                run.Press("Start");
                 run.UntilScreen("Player2", 900);
                 GameplayScreen game = run.ScreenManager.GetScreens().OfType<GameplayScreen>().Single(g => !Field<bool>(g, "DemoMode"));
 
