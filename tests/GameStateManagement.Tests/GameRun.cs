@@ -61,17 +61,18 @@ namespace GameStateManagement.Tests
             foreach (string line in lines)
             {
                 GamePad.Enqueue(line);
-                var parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList();
-                int frames;
-                if (parts[0] == "wait")
-                    frames = int.Parse(parts[1]);
-                else
-                {
-                    if (parts.Count > 1 && parts[0].Length == 1 && char.IsDigit(parts[0][0])) parts.RemoveAt(0);
-                    frames = (parts.Count > 1 ? int.Parse(parts[1]) : 6) + 6;
-                }
-                Frames(frames + 1);
+                Frames(FramesOf(line) + 1);
             }
+        }
+
+        /// <summary>The frames a pad line takes: "wait N" takes N, a press its held frames (default 6) plus 6 released.</summary>
+        public static int FramesOf(string line)
+        {
+            var parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList();
+            if (parts[0] == "wait")
+                return int.Parse(parts[1]);
+            if (parts.Count > 1 && parts[0].Length == 1 && char.IsDigit(parts[0][0])) parts.RemoveAt(0);
+            return (parts.Count > 1 ? int.Parse(parts[1]) : 6) + 6;
         }
 
         /// <summary>Runs frames until the condition holds; fails after the limit.</summary>

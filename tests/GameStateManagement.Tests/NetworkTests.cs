@@ -347,16 +347,7 @@ namespace GameStateManagement.Tests
                 foreach (string line in lines)
                 {
                     GamePad.Enqueue(line);
-                    var parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList();
-                    int frames;
-                    if (parts[0] == "wait")
-                        frames = int.Parse(parts[1]);
-                    else
-                    {
-                        if (parts.Count > 1 && parts[0].Length == 1 && char.IsDigit(parts[0][0])) parts.RemoveAt(0);
-                        frames = (parts.Count > 1 ? int.Parse(parts[1]) : 6) + 6;
-                    }
-                    Tick(tick, (frames + perTick) / perTick);
+                    Tick(tick, (GameRun.FramesOf(line) + perTick) / perTick);
                 }
             }
 
