@@ -371,14 +371,17 @@ namespace GameStateManagement.Tests
                 run.Press("DPadLeft");
                 foreach (object enemy in List(g, "enemies"))
                     Shoot(run, g, enemy);
-                Assert.Contains("Score: 400 ", run.Screen);
+                // 50 an enemy, and 25 for each pellet or power-up the moving tank ran over.
+                int score = 400 + 25 * (List(g, "pellets").Cast<object>().Count(p => !Alive(p))
+                                        + List(g, "powerups").Cast<object>().Count(p => !Alive(p)));
+                Assert.Contains("Score: " + score + " ", run.Screen);
 
                 // The camera follows the last wreck, then the level ends.
                 Assert.True(Get<bool>(g, "EnemyCoolCam"));
                 run.UntilScreen("Level complete", 900);
                 int time = Get<int>(g, "Time");
                 Assert.Contains("Time Bonus: " + time + " Warlord Bonus: 300 Prepare for level 2!", run.Screen);
-                Assert.Equal(400 + time + 300, Get<int>(g, "SCORE"));
+                Assert.Equal(score + time + 300, Get<int>(g, "SCORE"));
             }
         }
 
