@@ -298,7 +298,7 @@ namespace GameStateManagement
 					}
 					
 					if (TimeMilli> TimeSinceLastDec+250){
-					TimeSinceLastDec = TimeMilli;
+					TimeSinceLastDec = Millisecs;
 					Time -= TimeStep;
 					}
 					UpdateHUD();

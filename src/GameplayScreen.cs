@@ -57,7 +57,7 @@ namespace GameStateManagement
 
         bool CHEATS_ENABLED;
         bool WEAPONLESS = true;
-        bool CHEATER = false;
+        public bool CHEATER = false;
         bool JustStartedGame = true;
         int TotalBlocksDestroyedThisLevel = 0;
 

@@ -258,7 +258,9 @@ namespace GameStateManagement
 
             DoNotSaveScores = true;
 
-            LoadingScreen.Load(ScreenManager, true, new GameplayScreen(Player1Index, Player2Index, P1GT, P2GT));
+            GameplayScreen gameplayScreen = new GameplayScreen(Player1Index, Player2Index, P1GT, P2GT);
+            gameplayScreen.CHEATER = DoNotSaveScores;
+            LoadingScreen.Load(ScreenManager, true, gameplayScreen);
         }
 
         public override void Draw(GameTime gameTime)

@@ -600,6 +600,7 @@ namespace GameStateManagement
             {
                 case 1:
                     TORF = addToList(ref scoresTrack1, ref namesTrack1, ref buoysPassedTrack1, ref maxStreakTrack1, ref coinsTrack1, ref wipeoutsTrack1, ref whenTrack1, submittedScore, name, buoysPassed, maxStreak, coinsCollected, wipeouts, when);
+                    addToList(ref GBL_scoresTrack1, ref GBL_namesTrack1, ref GBL_buoysPassedTrack1, ref GBL_maxStreakTrack1, ref GBL_coinsTrack1, ref GBL_wipeoutsTrack1, ref GBL_whenTrack1, submittedScore, name, buoysPassed, maxStreak, coinsCollected, wipeouts, when);
                     break;
                 case 2:
                     TORF = addToList(ref scoresTrack2, ref namesTrack2, ref buoysPassedTrack2, ref maxStreakTrack2, ref coinsTrack2, ref wipeoutsTrack2, ref whenTrack2, submittedScore, name, buoysPassed, maxStreak, coinsCollected, wipeouts, when);

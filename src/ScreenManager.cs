@@ -604,24 +604,26 @@ namespace GameStateManagement
 
 
         /// <summary>
-        /// Leaves the level for the challenge select, saving new scores on the way.
+        /// Leaves the level for the challenge select over the main menu and its demo game, saving new
+        /// scores on the way.
         /// </summary>
         public void ReturnToChallengeLevelSelect(PlayerIndex playerIndex)
         {
             int highestChallengeCompleted = Math.Min(scores.getMaxChallengeCompleted(playerName), 11);
 
-            LoadingScreen.Load(this, false, playerIndex,
+            LoadingScreen.Load(this, false, playerIndex, new GameplayScreen(true), new MainMenuScreen(),
                                new ChallengeSelectScreen(highestChallengeCompleted),
                                saveNeeded ? new SaverScreen() : null);
         }
 
 
         /// <summary>
-        /// Leaves the level for the free play level select, saving new scores on the way.
+        /// Leaves the level for the free play level select over the main menu and its demo game, saving
+        /// new scores on the way.
         /// </summary>
         public void ReturnToFreePlayLevelSelect(PlayerIndex playerIndex)
         {
-            LoadingScreen.Load(this, false, playerIndex,
+            LoadingScreen.Load(this, false, playerIndex, new GameplayScreen(true), new MainMenuScreen(),
                                new LevelSelectScreen(trackNames),
                                saveNeeded ? new SaverScreen() : null);
         }

@@ -78,7 +78,7 @@ namespace GameStateManagement
                 bool anyButtonPressed = false;
 
                 // Input is read directly from the gamepads here, not through HandleInput.
-                for (PlayerIndex p = PlayerIndex.One; p < PlayerIndex.Four; ++p)
+                for (PlayerIndex p = PlayerIndex.One; p <= PlayerIndex.Four; ++p)
                 {
                     GamePadState state = GamePad.GetState(p);
 

@@ -77,7 +77,7 @@ namespace GameStateManagement.Tests
         }
 
         [Fact]
-        public void JoiningNeedsTwoPadsAndWarnsAboutPadsWithoutAProfile()
+        public void JoiningNeedsTwoPadsAndPlayingOnWithoutAProfileSavesNoScore()
         {
             using (var run = new GameRun(fullVersion: true))
             {
@@ -97,11 +97,19 @@ namespace GameStateManagement.Tests
                 run.Press("A", "Start");
                 Assert.Contains("Player 1 does not have a signed in profile!", run.Screen);
 
-                // B plays on with placeholder names.
+                // B plays on with placeholder names, and its game over records no score.
                 run.Press("B");
                 run.UntilScreen("Lives 3", 900);
                 Assert.Contains("* Not Signed In *", run.Screen);
                 Assert.DoesNotContain("Player1 |", run.Screen);
+                GameplayScreen game = run.Top<GameplayScreen>();
+                run.Press("3 DPadUp 10");
+                SetLives(game, 2, 0);
+                SetLives(game, 1, 1);
+                EnemyBulletAt(game, 1);
+                run.UntilScreen("Local Scores | Single Player", 900);
+                run.Press("X");
+                Assert.Contains("Local Scores | Multiplayer | (0-0/0)", run.Screen);
             }
         }
 

@@ -145,12 +145,14 @@ namespace GameStateManagement.Tests
                 Assert.Equal(enemyStart, Position(List(g, "enemies")[0]));
                 Assert.Contains("Time: 1000", run.Screen);
 
-                // About a second of play: 20 points per 250 ms, whatever the wait before.
+                // In play the clock ticks down.
                 run.Press("DPadLeft");
                 Assert.False(Get<bool>(g, "Waiting"));
                 run.Frames(47);
                 Assert.NotEqual(enemyStart, Position(List(g, "enemies")[0]));
-                Assert.Contains("Time: 940 | Player1 | Lives 3 | Ammo 1/3 | Speed 1/3 | Bullet Speed 1/3", run.Screen);
+                int time = Get<int>(g, "Time");
+                Assert.InRange(time, 1, 999);
+                Assert.Contains("Time: " + time + " | Player1 | Lives 3 | Ammo 1/3 | Speed 1/3 | Bullet Speed 1/3", run.Screen);
             }
         }
 

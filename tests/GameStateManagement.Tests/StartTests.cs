@@ -11,9 +11,10 @@ namespace GameStateManagement.Tests
         {
             using (var run = new GameRun())
             {
+                // Any pad leaves the splash at once (it would time out after 300 frames).
                 run.UntilScreen("RenneTia.com", 10);
-                run.Press("A");
-                run.UntilScreen("Single Player", 900);
+                run.Press("4 A");
+                run.UntilScreen("Single Player", 200);
                 Assert.Contains("Tell a Friend", run.Screen);
                 Assert.Contains("Buy Game", run.Screen);
                 Assert.True(run.Has<MainMenuScreen>());

@@ -89,9 +89,12 @@ namespace GameStateManagement.Tests
                 run.Until(() => level.coins.coinsCollected == 50, 300, "fifty coins");
                 for (int i = 0; i < 50; i++) level.coins.addCoin(0);
                 run.Until(() => level.coins.coinsCollected == 100, 400, "a hundred coins");
+                level.score += 8000;   // enough to enter the global table too
 
                 run.UntilScreen("Return to Menu | Restart Level", 1200);
-                Assert.Contains("1500 | 0  (0%) | 0 | 100", run.Output);
+                Assert.Contains("9500 | 0  (0%) | 0 | 100", run.Output);
+                Assert.Contains(9500, run.ScreenManager.scores.scoresTrack1);
+                Assert.Contains(9500, run.ScreenManager.scores.GBL_scoresTrack1);
                 Assert.Contains("Challenge Clear - sweet! But can you beat the next one?", run.Screen);
 
                 // The notice, then Return to Menu: the scores are saved on the way to the challenge select.
@@ -102,11 +105,12 @@ namespace GameStateManagement.Tests
                 Assert.False(run.ScreenManager.saveNeeded);
                 Assert.True(File.Exists(Path.Combine(folder, "Options", "scores.xml")));
 
-                // Backing out clears the challenge.
+                // Backing out clears the challenge and returns to the main menu.
                 Assert.True(run.ScreenManager.challengeWinConditions.conditionsSet);
                 run.Press("B");
                 Assert.False(run.ScreenManager.challengeWinConditions.conditionsSet);
                 run.Until(() => !run.Has<ChallengeSelectScreen>(), 60, "challenge select closed");
+                run.UntilScreen("Single Player", 120);
             }
 
             // A restart reads the saved scores: the progress and the high score are still there.
@@ -121,7 +125,7 @@ namespace GameStateManagement.Tests
                 run.UntilScreen("Local Scores", 120);
                 Assert.Contains("Tug Boat Trauma", run.Screen);
                 Assert.Contains("GAMERTAG: Player1", run.Screen);
-                Assert.Contains("SCORE:   1500", run.Screen);
+                Assert.Contains("SCORE:   9500", run.Screen);
                 Assert.Contains("COINS:   100", run.Screen);
 
                 // Left from the first track wraps to the last; Y shows the global table, which a trial hides.
