@@ -132,6 +132,15 @@ namespace GameStateManagement.Tests
                 Assert.Equal("Player1", F(h, "Player1GamerTag"));
                 Assert.Equal("Player2", F(g, "Player2GamerTag"));
 
+                // The enemies play at random: the tanks are shielded from their rams, and they hold their fire.
+                foreach (GameplayScreen x in new[] { h, g })
+                {
+                    foreach (object p in Players(x))
+                        Set(p, "InvincabilityTime", TimeSpan.FromSeconds(60));
+                    foreach (object e in Enemies(x))
+                        Set(e, "TimeSinceLastShot", int.MaxValue / 2);
+                }
+
                 // Positions: the host runs the enemies, each console its own tank.
                 c.Tick(c.Both, 30);
                 for (int id = 1; id <= 2; id++)
@@ -140,19 +149,22 @@ namespace GameStateManagement.Tests
                 foreach (var pair in Enemies(h).Zip(Enemies(g)))
                     Assert.True(Vector3.Distance((Vector3)F(pair.First, "position"), (Vector3)F(pair.Second, "position")) < 1f);
 
-                // A pellet taken on the joined console scores on both.
-                Set(Player(g, 2), "position", F(Alive(g, "pellets").First(), "position"));
+                // A pellet taken on the joined console scores on both: 25 for each pickup gone on the
+                // host, as a moving tank also takes what lies on its road.
+                object pellet = Alive(g, "pellets").First();
+                Set(Player(g, 2), "position", F(pellet, "position"));
                 c.Tick(c.Both, 6);
-                Assert.Equal(25, F(h, "SCORE"));
-                Assert.Equal(25, F(g, "SCORE"));
+                Assert.DoesNotContain(F(pellet, "ID"), Alive(h, "pellets").Select(p => F(p, "ID")));
+                int score = c.SameScore(h, g);
+                Assert.Equal(25 * Gone(h), score);
                 Assert.Equal(Alive(h, "pellets").Count(), Alive(g, "pellets").Count());
 
                 // So does an enemy it destroys.
                 object enemy = Enemies(g).First();
                 CreateBullet(g, (Vector3)F(enemy, "position"), true, 2);
                 c.Tick(c.Both, 6);
-                Assert.Equal(75, F(h, "SCORE"));
-                Assert.Equal(75, F(g, "SCORE"));
+                score = c.SameScore(h, g);
+                Assert.Equal(50 + 25 * Gone(h), score);
                 Assert.Equal(Enemies(h).Count(e => (bool)F(e, "Alive")), Enemies(g).Count(e => (bool)F(e, "Alive")));
 
                 // X on the joined console's pad gifts a life: both consoles agree.
@@ -303,6 +315,10 @@ namespace GameStateManagement.Tests
         static IEnumerable<object> Alive(GameplayScreen g, string list) =>
             ((IEnumerable)F(g, list)).Cast<object>().Where(x => (bool)F(x, "Alive"));
 
+        /// <summary>The pellets and power-ups taken.</summary>
+        static int Gone(GameplayScreen g) =>
+            ((IEnumerable)F(g, "pellets")).Cast<object>().Concat(((IEnumerable)F(g, "powerups")).Cast<object>()).Count(x => !(bool)F(x, "Alive"));
+
         /// <summary>A bullet made by the game's own CreateBullet: an enemy's (fromPlayer false) or a player's.</summary>
         static void CreateBullet(GameplayScreen g, Vector3 position, bool fromPlayer, int playerId) =>
             typeof(GameplayScreen).GetMethod("CreateBullet", BindingFlags.Instance | BindingFlags.NonPublic)
@@ -349,6 +365,13 @@ namespace GameStateManagement.Tests
                     GamePad.Enqueue(line);
                     Tick(tick, (GameRun.FramesOf(line) + perTick) / perTick);
                 }
+            }
+
+            /// <summary>Ticks until the joined console has the score that the host sends; returns it.</summary>
+            public int SameScore(GameplayScreen h, GameplayScreen g)
+            {
+                Until(() => Equals(F(h, "SCORE"), F(g, "SCORE")), 10, "the same score");
+                return (int)F(h, "SCORE");
             }
 
             public void Until(Func<bool> condition, int maxTicks, string what)

@@ -50,6 +50,10 @@ namespace GameStateManagement.Tests
 
         static bool Alive(object o) => Get<bool>(o, "Alive");
 
+        /// <summary>25 for each pellet or power-up taken: a moving tank takes what lies on its road, and they lie at random.</summary>
+        static int Pickups(GameplayScreen g) =>
+            25 * List(g, "pellets").Cast<object>().Concat(List(g, "powerups").Cast<object>()).Count(p => !Alive(p));
+
         /// <summary>
         /// From the program's start: splash, main menu, Single Player, "skip instructions" (a first
         /// run asks), until level 1 waits for the first press. destructoCam sets the player's
@@ -204,13 +208,13 @@ namespace GameStateManagement.Tests
                 Assert.Contains("Ammo 0/3", run.Screen);
                 run.Press("A");
                 Assert.Equal(1, List(g, "bullets").Cast<object>().Count(b => Alive(b) && Get<bool>(b, "FromPlayer")));
-                Assert.Contains("Score: 0 ", run.Screen);
+                Assert.Contains("Score: " + Pickups(g) + " ", run.Screen);
 
                 // A hit destroys the enemy, scores 50 and gives the bullet back.
                 object enemy = List(g, "enemies")[0];
                 MeetShot(run, g, enemy);
                 run.Frames(1);
-                Assert.Contains("Score: 50 ", run.Screen);
+                Assert.Contains("Score: " + (50 + Pickups(g)) + " ", run.Screen);
                 Assert.Contains("Ammo 1/3", run.Screen);
                 Assert.Equal(7, List(g, "enemies").Cast<object>().Count(Alive));
             }
@@ -233,7 +237,7 @@ namespace GameStateManagement.Tests
                     Assert.False(Alive(p));
                 }
                 run.Frames(2);
-                Assert.Contains("Score: 100 ", run.Screen);
+                Assert.Contains("Score: " + Pickups(g) + " ", run.Screen);
                 Assert.Contains("Ammo " + (1 + count[1]) + "/3", run.Screen);
                 Assert.Contains("Bullet Speed " + (1 + count[2]) + "/3", run.Screen);
                 Assert.Contains("| Speed " + (1 + count[3]) + "/3", run.Screen);
@@ -347,15 +351,15 @@ namespace GameStateManagement.Tests
                 run.Press("DPadLeft");
                 CollectPellets(run, g);
                 run.UntilScreen("Level complete", 60);
-                int time = Get<int>(g, "Time");
+                int time = Get<int>(g, "Time"), score = Pickups(g) + time + 1000;
                 Assert.Contains("Time Bonus: " + time + " Pacifist Bonus: 1000 Prepare for level 2!", run.Screen);
-                Assert.Equal(10 * 25 + time + 1000, Get<int>(g, "SCORE"));
+                Assert.Equal(score, Get<int>(g, "SCORE"));
 
                 // The next level is built in place and waits; the box's A does not start it.
                 run.Press("A");
                 run.Until(() => !run.Has<MessageBoxScreen>(), 60, "the box closed");
                 Assert.True(Get<bool>(g, "Waiting"));
-                Assert.Contains("Level: 2 | Score: " + (1250 + time) + " | Time: 1000", run.Screen);
+                Assert.Contains("Level: 2 | Score: " + score + " | Time: 1000", run.Screen);
                 Assert.Equal(8, List(g, "enemies").Cast<object>().Count(Alive));
                 Assert.Equal(10, List(g, "pellets").Cast<object>().Count(Alive));
                 Assert.Equal(1, Get<int>(Tank(g), "MaxBullets"));
@@ -370,12 +374,14 @@ namespace GameStateManagement.Tests
             using (var run = new GameRun())
             {
                 GameplayScreen g = StartSinglePlayer(run);
+                // A pellet taken loses the bonus: the pellets are lifted out of the moving tank's reach.
+                foreach (object pellet in List(g, "pellets"))
+                    Set(pellet, "position", Position(pellet) + new Vector3(0, 100, 0));
                 run.Press("DPadLeft");
                 foreach (object enemy in List(g, "enemies"))
                     Shoot(run, g, enemy);
-                // 50 an enemy, and 25 for each pellet or power-up the moving tank ran over.
-                int score = 400 + 25 * (List(g, "pellets").Cast<object>().Count(p => !Alive(p))
-                                        + List(g, "powerups").Cast<object>().Count(p => !Alive(p)));
+                // 50 an enemy, and the power-ups the moving tank ran over.
+                int score = 400 + Pickups(g);
                 Assert.Contains("Score: " + score + " ", run.Screen);
 
                 // The camera follows the last wreck, then the level ends.
