@@ -91,8 +91,9 @@ namespace GameStateManagement
 
             try
             {
-                // Opens the menu with the next unplayed challenge highlighted.
-                selectedEntry = highestChallengeCompleted;
+                // Opens the menu with the next unplayed challenge highlighted, or the last one
+                // once all of them are complete.
+                selectedEntry = Math.Min(highestChallengeCompleted, numLevels - 1);
             }
             catch
             {

@@ -95,8 +95,8 @@ namespace GameStateManagement
         {
             if (this.useAvatars)
             {
-                // Any exception while creating avatars is swallowed, so filling stops at the slot
-                // that failed.
+                // An exception while creating avatars stops filling at the slot that failed, and
+                // the passengers are then left out, since Update and Draw call into every slot.
                 try
                 {
                     // Set random avatars
@@ -112,7 +112,7 @@ namespace GameStateManagement
                 }
                 catch
                 {
-                    // do nothing
+                    this.useAvatars = false;
                 }
             }
         }
@@ -150,7 +150,7 @@ namespace GameStateManagement
             {
                 this.obstacleRots[nextOverwrite] = this.obstacleRots[nextOverwrite] + (float)(Math.PI); 
             }
-            if (this.obstacleRots[nextOverwrite] % 2 == 0)
+            if ((int)this.obstacleRots[nextOverwrite] % 2 == 0)
                 this.spinPositive[nextOverwrite] = true;
             else
                 this.spinPositive[nextOverwrite] = false;

@@ -34,6 +34,7 @@ namespace GameStateManagement
         public Coins(float waterLevel)
         {
             waterHeight = waterLevel;
+            reset();
 
         }//constructor
 
@@ -58,6 +59,7 @@ namespace GameStateManagement
         {
             coinPosses = new Vector3[coinsToStore];
             coinsCollected = 0;
+            for (int i = 0; i < coinsToStore; i++) { coinState[i] = 30; }
 
         }//reset
 
@@ -100,7 +102,7 @@ namespace GameStateManagement
                 }
                 else if (coinState[i] < 30)
                 {
-                    coinPosses[i] += (coinPosses[i] - surferPos) * (coinState[i] / 30.0f);
+                    coinPosses[i] += (surferPos - coinPosses[i]) * (coinState[i] / 30.0f);
  
 
                     if (coinState[i] == 5)

@@ -24,6 +24,12 @@ namespace GameStateManagement
 
         }//restartLevel
 
+        public override void UnloadContent()
+        {
+            tugBoats.removeWakes(ScreenManager.Game);
+            base.UnloadContent();
+        }
+
         public override bool levelSpecificLoad()
         {
 

@@ -22,6 +22,12 @@ namespace GameStateManagement
             tugBoats.reset();
         }
 
+        public override void UnloadContent()
+        {
+            tugBoats.removeWakes(ScreenManager.Game);
+            base.UnloadContent();
+        }
+
         
         public override bool levelSpecificLoad()
         {

@@ -616,8 +616,16 @@ namespace GameStateManagement
 		public override void UnloadContent()
         {
         	// Stops any MediaPlayer playback; the SoundEffect instances are freed when their
-        	// content is unloaded.
+        	// content is unloaded. The particle systems added in LoadContent leave the game's
+        	// components, and the water's targets and buffers, which the content manager does not
+        	// hold, are disposed.
         	MediaPlayer.Stop();
+            ScreenManager.Game.Components.Remove(surferWakeParticles);
+            boyds.removeFlares(ScreenManager.Game);
+            refractionRenderTarget.Dispose();
+            reflectionRenderTarget.Dispose();
+            waterVertexBuffer.Dispose();
+            waterVertexDeclaration.Dispose();
             content.Unload();	
         }
 
@@ -1550,7 +1558,7 @@ namespace GameStateManagement
         #endregion
         
         #region Sprite loading
-        public void LevelSpecificSpriteDrawing(SpriteBatch spriteBatch)
+        public virtual void LevelSpecificSpriteDrawing(SpriteBatch spriteBatch)
         {
         }
 		void initialiseSprites()

@@ -75,7 +75,7 @@ namespace GameStateManagement
             {
                 icebergRots[nextOverwrite] += (float)(System.Math.PI);
             }
-            if (icebergRots[nextOverwrite] % 2 == 0)
+            if ((int)icebergRots[nextOverwrite] % 2 == 0)
             {
                 spinPositive[nextOverwrite] = true;
             }

@@ -41,7 +41,8 @@ namespace GameStateManagement
 
         public void setupAvatars()
         {
-            // Any exception while creating or animating the avatars is caught and ignored.
+            // Any exception while creating or animating the avatars is caught and ignored; the
+            // slots it leaves empty carry no passenger.
             try
             {
                 for (int i = 0; i < maxIcebergs; i++)
@@ -66,7 +67,7 @@ namespace GameStateManagement
             base.Update(scrollSpeed, surferPos, ref surferState, gameTime);
             for (int i = 0; i < maxIcebergs; i++)
             {
-                if (icebergOn[i])
+                if (icebergOn[i] && passengers[i] != null)
                 {
                     passengers[i].Update(gameTime);
                 }
@@ -98,8 +99,11 @@ namespace GameStateManagement
                     // The offset turns with the raft, so the passenger keeps the same spot on
                     // deck. At heading 0 the passenger stands at (-10, 5, 15) from the centre, and
                     // at heading π at (10, 5, -15).
-                    passengers[i].Position = icebergPosses[i] + Vector3.Transform(AvatarOffset, Matrix.CreateRotationY(icebergRots[i]));
-                    passengers[i].Draw(viewToUse, projectionMatrix, 0f, 0f);
+                    if (passengers[i] != null)
+                    {
+                        passengers[i].Position = icebergPosses[i] + Vector3.Transform(AvatarOffset, Matrix.CreateRotationY(icebergRots[i]));
+                        passengers[i].Draw(viewToUse, projectionMatrix, 0f, 0f);
+                    }
                 }
             }
         }

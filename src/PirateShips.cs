@@ -87,6 +87,7 @@ namespace GameStateManagement
                 }
             }
             catch {
+                avatarsOn = false;
             }
         }
 

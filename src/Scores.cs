@@ -1228,7 +1228,7 @@ namespace GameStateManagement
             //check that it doesn't exist already.
             for (int i = 0; i < scoresToStore; i++)
             {
-                if ((scores[i] == importedScore) && (names[i].Equals(importedName)))
+                if ((scores[i] == importedScore) && (names[i].Equals(importedName)) && (when[i] == importedWhen))
                 {
                     return true; // don't submit
                 }

@@ -63,6 +63,14 @@ namespace GameStateManagement
 
         }//constructor
 
+        public void removeWakes(Game game)
+        {
+            for (int i = 0; i < maxBoats; i++)
+            {
+                game.Components.Remove(wakeParticles[i]);
+            }
+        }//removeWakes
+
         public void reset()
         {
             for (int i = 0; i < maxBoats; i++)
@@ -130,7 +138,7 @@ namespace GameStateManagement
                     wakeParticles[i].AddParticle(boatPosses[i] + steamOffset + boatDirections[i] * 2,  Vector3.Zero);
 
 
-                    passengers[i].Update(gameTime);
+                    if (passengers[i] != null) { passengers[i].Update(gameTime); }
 
 
                     if (surferState == 1)
@@ -220,8 +228,11 @@ namespace GameStateManagement
 
 
 
+                    if (passengers[i] != null)
+                    {
                         passengers[i].Position = boatPosses[i] - 10 * boatDirections[i] + AvatarOffset;
                         passengers[i].Draw(viewToUse, projectionMatrix, 0, 0);
+                    }
 
                 }//if boat on
             }

@@ -74,7 +74,7 @@ namespace GameStateManagement
             {
                 obstacleRots[nextOverwrite] += (float)(Math.PI);
             }
-            if (obstacleRots[nextOverwrite] %2 == 0)
+            if ((int)obstacleRots[nextOverwrite] %2 == 0)
             {
                 spinPositive[nextOverwrite] = true;
             }

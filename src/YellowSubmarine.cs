@@ -133,7 +133,7 @@ namespace GameStateManagement
 
                     boatPosses[i].Z -= scrollSpeed;
                     boatPosses[i] += boatDirections[i] * 0.3F;
-                    passengers[i].Update(gameTime);
+                    if (passengers[i] != null) { passengers[i].Update(gameTime); }
 
                     if (surferState == 1)
                     {

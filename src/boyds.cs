@@ -122,6 +122,15 @@ namespace GameStateManagement
         }
 
         /// <summary>
+        /// Takes both flare systems out of the game's components again when the level is unloaded.
+        /// </summary>
+        public void removeFlares(Game game)
+        {
+            game.Components.Remove(greenFlareRed);
+            game.Components.Remove(greenFlareYellow);
+        }
+
+        /// <summary>
         /// Zeroes every buoy position and all scoring, and clears the HUD. Ring indices and the
         /// redsOn/yellowOn flags keep their values.
         /// </summary>

@@ -42,6 +42,7 @@ namespace GameStateManagement.Tests
                 GameplayScreenParent level = StartLevel(run);
                 Assert.IsType<GamePlayScreenLevel_TugBoatTrauma>(level);
                 Assert.Equal(1, run.ScreenManager.challengeWinConditions.challengeNumber);
+                Assert.DoesNotContain(level.coins.coinState, state => state < 30);   // no coin until one is placed
 
                 // A coin on the far left and a yellow buoy in the middle; steer left with boost held.
                 level.coins.addCoin(100);
@@ -63,9 +64,11 @@ namespace GameStateManagement.Tests
                 Assert.Contains("Return to Menu | Restart Level | Dude, just missed out this time Try again...", run.Screen);
                 Assert.True(run.ScreenManager.saveNeeded);
 
-                // Restart Level plays the level again from its intro.
+                // Restart Level plays the level again from its intro, without the coins placed before it.
+                level.coins.addCoin(0);
                 run.Press("A", "DPadDown", "A");
                 run.Until(() => !run.Has<EndOfLevelMenu>(), 60, "menu closed");
+                Assert.DoesNotContain(level.coins.coinState, state => state < 30);
                 Assert.Equal(0, level.score);
                 Assert.Equal(0, level.coins.coinsCollected);
                 Assert.Equal(0, level.timesWipedOut);
@@ -81,6 +84,7 @@ namespace GameStateManagement.Tests
             {
                 folder = run.SaveFolder;
                 OpenChallengeSelect(run, 0);
+                int components = run.Game.Components.Count;
                 GameplayScreenParent level = StartLevel(run);
 
                 // Challenge 1 asks for 100 coins: fifty at a time (the level keeps 50) in the surfer's path.
@@ -104,6 +108,7 @@ namespace GameStateManagement.Tests
                 run.Until(() => !run.Has<SaverScreen>(), 120, "saved");
                 Assert.False(run.ScreenManager.saveNeeded);
                 Assert.True(File.Exists(Path.Combine(folder, "Options", "scores.xml")));
+                Assert.Equal(components, run.Game.Components.Count);   // the level's particle systems left with it
 
                 // Backing out clears the challenge and returns to the main menu.
                 Assert.True(run.ScreenManager.challengeWinConditions.conditionsSet);
@@ -160,6 +165,13 @@ namespace GameStateManagement.Tests
 
                 Assert.Null(run.ScreenManager.gamePlay);
                 Assert.False(run.ScreenManager.challengeWinConditions.conditionsSet);
+
+                // All twelve cleared: the last is highlighted with its goal, and the trial keeps to the first.
+                run.ScreenManager.AddScreen(new ChallengeSelectScreen(12), PlayerIndex.One);
+                run.UntilScreen("Challenge #12 - Complete", 120);
+                Assert.Contains("Clear all buoys, don't wipe out, AND get 100 coins", run.Screen);
+                run.Press("A");
+                run.UntilScreen("Only the first level is available in this trial", 60);
             }
         }
     }
