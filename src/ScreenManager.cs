@@ -609,7 +609,7 @@ namespace GameStateManagement
         /// </summary>
         public void ReturnToChallengeLevelSelect(PlayerIndex playerIndex)
         {
-            int highestChallengeCompleted = Math.Min(scores.getMaxChallengeCompleted(playerName), 11);
+            int highestChallengeCompleted = scores.getMaxChallengeCompleted(playerName);
 
             LoadingScreen.Load(this, false, playerIndex, new GameplayScreen(true), new MainMenuScreen(),
                                new ChallengeSelectScreen(highestChallengeCompleted),
