@@ -415,7 +415,8 @@ namespace GameStateManagement
 
                                 soundBank.PlayCue("Explo2");
 
-                                WriteNetworkPacket_EnemyBlewUp(e.id, e.position);
+                                if (DeathType != 2)
+                                    WriteNetworkPacket_EnemyBlewUp(e.id, e.position);
                             }
                         }
                     }
@@ -697,7 +698,8 @@ namespace GameStateManagement
 
                                 soundBank.PlayCue("Explo2");
 
-                                WriteNetworkPacket_EnemyBlewUp(e.id, e.position);
+                                if (DeathType != 2)
+                                    WriteNetworkPacket_EnemyBlewUp(e.id, e.position);
                             }
                         }
                     }

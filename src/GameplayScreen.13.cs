@@ -31,7 +31,7 @@ namespace GameStateManagement
                 {
                     Player player = sender.Tag as Player;
                     player.ReadNetworkPacket(packetReader, gameTime);
-                    return;
+                    continue;
                 }
 
                 //shoot bullet
@@ -141,7 +141,7 @@ namespace GameStateManagement
                                     //give back bulletsUsed to the right player
                                     foreach (Player p in players)
                                         if (p.PlayerID == b.PlayerID)
-                                            if (thisPlayerID == p.PlayerID)
+                                            if (thisPlayerID != p.PlayerID)
                                             {
                                                 p.BulletsUsed--;
                                                 break;

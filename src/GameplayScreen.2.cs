@@ -591,6 +591,9 @@ namespace GameStateManagement
         public override void UnloadContent()
         {
             content.Unload();
+            soundBank.Dispose();
+            waveBank.Dispose();
+            audioEngine.Dispose();
             graphicHUD.ClearHUDElements();
             graphicHUD.ACTIVE = false;
         }

@@ -171,6 +171,8 @@ namespace GameStateManagement
         public void End()
         {
             content.Unload();
+            shadowRenderTarget.Dispose();
+            shadowDepthBuffer.Dispose();
         }
 
         /// <summary>
@@ -230,8 +232,8 @@ namespace GameStateManagement
 
 
         /// <summary>
-        /// Rebuilds block transforms from scratch. The array length is the number of alive blocks,
-        /// and it takes the first c entries of the list, so this assumes alive blocks come first.
+        /// Rebuilds block transforms from scratch. The array has one entry per block in the list,
+        /// at the block's list index, and dead blocks are hidden as UpdateBlockInstances does.
         /// The reload happens before filling so the theme's model and texture match the offsets
         /// below.
         /// </summary>
@@ -242,8 +244,8 @@ namespace GameStateManagement
                 ReloadBlockInstanceModel(curWorldTheme);
                 prevWorldTheme = curWorldTheme;
             }
-            // With no alive blocks c is 0, the array becomes empty and no blocks are drawn.
-            int c = GetBlockCount(ref blocks);
+            // With no blocks c is 0, the array becomes empty and no blocks are drawn.
+            int c = blocks.Count;
             Array.Resize(ref blockInstanceTransforms, c);
 
             // Each theme uses its own drop, rotation and scale to seat its model on the ground.
@@ -289,13 +291,12 @@ namespace GameStateManagement
                     }
                     break;
             }
-
+            UpdateBlockInstances(ref blocks);
 
         }
 
         /// <summary>
-        /// Resets the transform of every dead block to Identity, indexed by the block's InstancedID
-        /// rather than its list position.
+        /// Hides every dead block the way UpdateBlockInstances does, indexed by its list position.
         /// </summary>
         public void RemoveInstancedBlockModel(List<Block> blocks, int id)
         {
@@ -303,7 +304,9 @@ namespace GameStateManagement
             {
                 if (blocks[i].Alive == false)
                 {
-                    blockInstanceTransforms[blocks[i].InstancedID] = Matrix.Identity;
+                    blockInstanceTransforms[i] =
+                        Matrix.CreateScale(0.000001f) *
+                        Matrix.CreateTranslation(new Vector3(0, -100, 0));
                 }
             }
         }
@@ -325,7 +328,7 @@ namespace GameStateManagement
             }
         }
         /// <summary>
-        /// Counts alive blocks; used to size the instance array.
+        /// Counts alive blocks.
         /// </summary>
         int GetBlockCount(ref List<Block> blocks)
         {
@@ -665,7 +668,7 @@ namespace GameStateManagement
                     effect.CurrentTechnique = effect.Techniques[technique];
                     
                     effect.Parameters["Texture"].SetValue(texture);
-                    effect.Parameters["World"].SetValue(mWorld);
+                    effect.Parameters["World"].SetValue(boneTransforms[mesh.ParentBone.Index] * mWorld);
                     effect.Parameters["View"].SetValue(view);
                     effect.Parameters["Projection"].SetValue(projection);
 

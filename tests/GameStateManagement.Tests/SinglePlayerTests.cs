@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
@@ -295,6 +296,18 @@ namespace GameStateManagement.Tests
 
                 // The road through it is open.
                 run.Until(() => Position(tank).Z < Position(block).Z, 120, "the tank through the block");
+
+                // Block instances built again with the dead block in the list: one per block, the dead one hidden.
+                var shadow = Get<ShadowComponent>(g, "shadowComponent");
+                var list = (List<Block>)blocks;
+                shadow.InitBlockInstances(ref list, Get<int>(g, "CurrentWorld"));
+                shadow.RemoveInstancedBlockModel(list, 0);
+                run.Frames(1);
+                Matrix[] instances = Get<Matrix[]>(shadow, "blockInstanceTransforms");
+                Assert.Equal(list.Count, instances.Length);
+                Assert.Equal(-100f, instances[list.IndexOf((Block)block)].M42);
+                Assert.Equal(Position(list[0]).X, instances[0].M41);
+                Assert.Equal(Position(list.Last()).X, instances.Last().M41);
             }
         }
 
