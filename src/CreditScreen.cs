@@ -310,17 +310,17 @@ namespace GameStateManagement
                     }
 
                     GamePadThumbSticks sticks = gamepad.ThumbSticks;
-                    // With the stick more than halfway up, 4 pixels are added per update, which
-                    // pushes the text down against the 2-pixel auto-scroll; pushing the stick down
-                    // subtracts 4 and speeds the upward scroll. Each pad with a tilted stick adds
-                    // its own 4 pixels.
-                    if (sticks.Left.Y > 0.5f)
+                    // With the stick more than halfway up or the D-pad up, 4 pixels are added per
+                    // update, which pushes the text down against the 2-pixel auto-scroll; pushing
+                    // down subtracts 4 and speeds the upward scroll. Each pad pushed adds its own
+                    // 4 pixels.
+                    if (sticks.Left.Y > 0.5f || gamepad.IsButtonDown(Buttons.DPadUp))
                     {
                         YOffSet += 4;
                         TimeSinceMove = Environment.TickCount;
                     }
 
-                    if (gamepad.ThumbSticks.Left.Y < -0.5f)
+                    if (gamepad.ThumbSticks.Left.Y < -0.5f || gamepad.IsButtonDown(Buttons.DPadDown))
                     {
                         YOffSet -= 4;
                         TimeSinceMove = Environment.TickCount;

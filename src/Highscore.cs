@@ -29,7 +29,7 @@ namespace GameStateManagement
             {
                 if (str == null) return false;
 
-                string[] split = str.Split(';');
+                string[] split = str.Split(new char[] { ';' }, 4);
                 if (split.Length != 4) return false;
                 When = new DateTime(long.Parse(split[0]));
                 Gamer = split[1];

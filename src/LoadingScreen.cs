@@ -270,9 +270,8 @@ namespace GameStateManagement
                 try
                 {
                     // Null entries are skipped, and each screen gets this screen's
-                    // ControllingPlayer. Any exception thrown while adding is swallowed, so
-                    // screens after a failing one are not added, but the worker is still stopped
-                    // below.
+                    // ControllingPlayer. An exception thrown while adding goes on to the caller,
+                    // once the worker has been stopped below.
                     foreach (GameScreen screen in screensToLoad)
                     {
                         if (screen != null)
@@ -281,19 +280,18 @@ namespace GameStateManagement
                         }
                     }
                 }
-                catch
+                finally
                 {
-                }
+                    // Signal the background thread to exit.
+                    if (backgroundThread != null)
+                    {
+                        // After the event is set, Join blocks until the worker's loop sees the
+                        // signal, which is usually within one 33 ms wait plus the frame it is drawing.
+                        backgroundThreadExit.Set();
 
-                // Signal the background thread to exit.
-                if (backgroundThread != null)
-                {
-                    // After the event is set, Join blocks until the worker's loop sees the signal,
-                    // which is usually within one 33 ms wait plus the frame it is drawing.
-                    backgroundThreadExit.Set();
-
-                    // Wait for the background thread to exit.
-                    backgroundThread.Join();
+                        // Wait for the background thread to exit.
+                        backgroundThread.Join();
+                    }
                 }
 
                 // Once the load has finished, we use ResetElapsedTime to tell
@@ -314,7 +312,7 @@ namespace GameStateManagement
             r = new Random(Environment.TickCount);
 
             string gameMessage = "";
-            int SelectMessage = r.Next(1, 12);
+            int SelectMessage = r.Next(1, 13);
 
             //Message to display during the loading screen.
             switch (SelectMessage)

@@ -714,7 +714,8 @@ namespace GameStateManagement
             return a;
         }
         /// <summary>
-        /// Moves the sliding entries one pixel at a time towards the destination.
+        /// Moves the sliding entries one pixel at a time towards the destination. Reaching the
+        /// start stops only the destination entry, so the entries after it take the same step.
         /// </summary>
         void MoveSlidingMenuEntries(int whereTo)
         {
@@ -732,7 +733,7 @@ namespace GameStateManagement
                         sme.PositionX++;
                     }
                     bool stillMoving = UpdateSelectionState();
-                    if (!stillMoving)
+                    if (!stillMoving && sme.ID == DestinationMenuSelection)
                     {
                         break;
                     }

@@ -76,10 +76,11 @@ namespace GameStateManagement
             if (disposing)
             {
                 // Removes the component and the session service together, so FindSessionComponent
-                // returns null afterwards and later callers see no session. Disposing also nulls
-                // the field, so the next Update clears IsInNetworkSession.
+                // returns null afterwards and later callers see no session. No Update runs after
+                // this, so IsInNetworkSession is cleared here.
                 Game.Components.Remove(this);
                 Game.Services.RemoveService(typeof(NetworkSession));
+                IsInNetworkSession = false;
 
                 if (networkSession != null)
                 {
@@ -375,9 +376,9 @@ namespace GameStateManagement
             {
                 MessageBoxScreen s = new MessageBoxScreen(errorMsg);
 
-                // The session is disposed of at once, before the player sees the box. Accepting
-                // the box then runs the usual leave path to clean up the screens.
-                self.networkSession.Dispose();
+                // The component and its session are disposed of at once, before the player sees
+                // the box. Accepting the box then runs the usual leave path to clean up the screens.
+                self.Dispose();
 
                 s.Accepted += delegate(object sender, EventArgs e)
                 {

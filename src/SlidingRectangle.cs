@@ -168,6 +168,12 @@ namespace GameStateManagement
                 if (Y > OffY)
                     Y -= MoveAmount;
 
+                if (Math.Abs(X - OffX) < Math.Abs(MoveAmount))
+                    X = OffX;
+
+                if (Math.Abs(Y - OffY) < Math.Abs(MoveAmount))
+                    Y = OffY;
+
                 if (Width < OffWidth)
                     Width += (int)ScaleAmount;
                 if (Width > OffWidth)

@@ -1,6 +1,6 @@
 /*
  * Opens the compose-message screen with a fixed recommendation text for the player who asked. If
- * no gamer is signed in, it asks for sign-in first. The Guide can't open while it is already
+ * that player is not signed in, it asks for sign-in first. The Guide can't open while it is already
  * visible, so requests are stored as flags and retried from Update on a later frame, once the
  * Guide has closed.
  */
@@ -49,9 +49,9 @@ namespace GameStateManagement
             if (idx.HasValue)
             {
                 PlayerIndex idx3 = idx.Value;
-                // With nobody signed in, the prompt stays pending and a sign-in screen (one pane,
-                // online profiles only) is shown now or queued for Update.
-                if (Gamer.SignedInGamers.Count < 1)
+                // With nobody signed in on the asking pad, the prompt stays pending and a sign-in
+                // screen (one pane, online profiles only) is shown now or queued for Update.
+                if (Gamer.SignedInGamers[idx3] == null)
                 {
                     showFriendPrompt = true;
                     if (!Guide.IsVisible)
@@ -75,7 +75,7 @@ namespace GameStateManagement
         public override void Update(GameTime gameTime)
         {
             base.Update(gameTime);
-            if (Gamer.SignedInGamers.Count >= 1)
+            if (needToSignIn && Gamer.SignedInGamers[curControllingPlayer.Value] != null)
             {
                 needToSignIn = false;
             }
@@ -85,9 +85,9 @@ namespace GameStateManagement
                 Guide.ShowSignIn(1, true);
                 needToSignIn = false;
             }
-            // The pending prompt is reissued only once someone has signed in, so without a sign-in
-            // it stays pending.
-            if (showFriendPrompt && !Guide.IsVisible && (Gamer.SignedInGamers.Count >= 1))
+            // The pending prompt is reissued only once the asking pad has signed in, so without a
+            // sign-in it stays pending.
+            if (showFriendPrompt && !Guide.IsVisible && (Gamer.SignedInGamers[curControllingPlayer.Value] != null))
             {
                 ShowMessage(curControllingPlayer);
             }

@@ -179,6 +179,18 @@ namespace GameStateManagement.Tests
         }
 
         [Fact]
+        public void TellAFriendFromAPadWithNoProfileAsksForASignInOnceAndComposesNothing()
+        {
+            using (var run = Start())
+            {
+                Choose(run, TellAFriend, "2 A");
+                run.Frames(60);
+                Assert.Single(run.Output.Split('\n'), l => l.StartsWith("[Guide] sign in: no profile"));
+                Assert.Equal(0, ComposeCount(run));
+            }
+        }
+
+        [Fact]
         public void BuyGameWithAProfileThatCannotBuyExplainsThenOffersSignInAndUnlocksNothing()
         {
             using (var run = Start())
@@ -391,10 +403,10 @@ namespace GameStateManagement.Tests
 
         /// <summary>
         /// Moves the main-menu selection right that many times, waits until the menu takes a
-        /// choice (500 ms after it became active, and faded in) and chooses with A. Reaches the
-        /// main menu first when the splash is still up.
+        /// choice (500 ms after it became active, and faded in) and chooses with A (pad 1 unless
+        /// another line is given). Reaches the main menu first when the splash is still up.
         /// </summary>
-        static void Choose(GameRun run, int rights)
+        static void Choose(GameRun run, int rights, string select = "A")
         {
             if (!run.Has<MainMenuScreen>())
             {
@@ -404,7 +416,7 @@ namespace GameStateManagement.Tests
             for (int i = 0; i < rights; i++)
                 run.Press("DPadRight 1");
             WaitUntilSelectable(run);
-            run.Press("A");
+            run.Press(select);
         }
 
         static void WaitUntilSelectable(GameRun run)

@@ -49,6 +49,28 @@ namespace GameStateManagement.Tests
         }
 
         [Fact]
+        public void AnErrorLeaveKeepsItsBoxUntilItIsAcceptedAndThenLeavesOnce()
+        {
+            using (var run = new GameRun(fullVersion: true))
+            {
+                run.Press("A");
+                run.UntilScreen("Single Player", 900);
+                run.Press("DPadRight", "A", "wait 40", "DPadDown", "DPadDown", "A", "wait 40", "A");
+                run.UntilScreen("Player1 (host): Not ready", 120);
+
+                NetworkSessionComponent.LeaveSession_Error(run.ScreenManager, "The link was lost");
+                run.Frames(30);
+                Assert.Contains("The link was lost", run.Screen);
+                Assert.DoesNotContain("The network game ended", run.Screen);
+                Assert.False(NetworkSessionComponent.IsInNetworkSession);
+                run.Press("A", "wait 30");
+                Assert.False(run.Has<MessageBoxScreen>());
+                Assert.False(run.Has<LobbyScreen>());
+                Assert.True(run.Has<CreateOrFindSessionScreen>());
+            }
+        }
+
+        [Fact]
         public void FindSessionsListsTheHostedGamesAndAJoinThatFailsSaysWhy()
         {
             using (var run = new GameRun(fullVersion: true))
@@ -268,6 +290,7 @@ namespace GameStateManagement.Tests
                 Assert.DoesNotContain("error", c.ScreenGuest);
                 Assert.Null(host.Game.Services.GetService(typeof(NetworkSession)));
                 Assert.Null(guest.Game.Services.GetService(typeof(NetworkSession)));
+                Assert.False(NetworkSessionComponent.IsInNetworkSession);
             }
         }
 

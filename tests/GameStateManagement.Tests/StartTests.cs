@@ -1,4 +1,6 @@
+using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Xunit;
 
@@ -42,6 +44,7 @@ namespace GameStateManagement.Tests
                 run.Press("DPadRight", "DPadRight");
                 Assert.Equal(3, Selection(menu));   // Options
                 run.Until(() => Field<int>(menu, "CurrentMenuSelection") == 3, 120, "the entries slide to Options");
+                Assert.Equal(new[] { 300 }, Spacings(menu));   // each slide keeps the entries' spacing
 
                 run.Press("DPadLeft");
                 Assert.Equal(2, Selection(menu));   // Multiplayer
@@ -96,7 +99,13 @@ namespace GameStateManagement.Tests
 
         static int Selection(MainMenuScreen menu) => Field<int>(menu, "DestinationMenuSelection");
 
-        static T Field<T>(object o, string name) =>
-            (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        static int[] Spacings(MainMenuScreen menu)
+        {
+            var x = ((IEnumerable)Field<object>(menu, "SlidingMenuEntries")).Cast<object>().Select(e => Field<int>(e, "PositionX", BindingFlags.Public)).ToList();
+            return x.Zip(x.Skip(1), (a, b) => b - a).Distinct().ToArray();
+        }
+
+        static T Field<T>(object o, string name, BindingFlags access = BindingFlags.NonPublic) =>
+            (T)o.GetType().GetField(name, access | BindingFlags.Instance).GetValue(o);
     }
 }
