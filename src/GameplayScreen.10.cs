@@ -15,19 +15,19 @@ namespace GameStateManagement
                 if (tankTreadSprite != null)
                 {
                     tankTreadSprite.sprite.SetCamera(cameraViewMatrix);
-                    if (tankTreadSprite.TimeSinceStart > Millisecs + 1000)
+                    if (Millisecs > tankTreadSprite.TimeSinceStart + 1000)
                     {
                         tankTreadSprite.sprite.Alpha -= 0.05f;
                     }
                 }
             }
-            for (int s = 0; s < PowerSprites.Count; s++)
+            for (int s = 0; s < TankTreadSprites.Count; s++)
             {
-                if (PowerSprites[s] != null)
+                if (TankTreadSprites[s] != null)
                 {
-                    if (PowerSprites[s].sprite.Alpha <= 0)
+                    if (TankTreadSprites[s].sprite.Alpha <= 0)
                     {
-                        PowerSprites.RemoveAt(s);
+                        TankTreadSprites.RemoveAt(s);
                         s--;
                     }
                 }

@@ -443,7 +443,7 @@ namespace GameStateManagement
                             SCORE += Time;
                             String bonus = "No other Bonuses";
                             if (Warlord) { SCORE += 300; bonus = "Warlord Bonus: " + 300; }
-                            if (Pacifist) { SCORE += 1000; bonus = "Pacifist Bonus: " + 1000; }
+                            if (Pacifist) { SCORE += 1000; bonus = (Warlord ? bonus + "\n" : "") + "Pacifist Bonus: " + 1000; }
                             UpdateAwards_LevelEnded();
                             if (!DemoMode)
                             {
@@ -468,7 +468,7 @@ namespace GameStateManagement
                         SCORE += Time;
                         String bonus = "No other Bonuses";
                         if (Warlord) { SCORE += 300; bonus = "Warlord Bonus: " + 300; }
-                        if (Pacifist) { SCORE += 1000; bonus = "Pacifist Bonus: " + 1000; }
+                        if (Pacifist) { SCORE += 1000; bonus = (Warlord ? bonus + "\n" : "") + "Pacifist Bonus: " + 1000; }
                         UpdateAwards_LevelEnded();
                         if (!DemoMode)
                         {

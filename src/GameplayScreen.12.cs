@@ -22,7 +22,7 @@ namespace GameStateManagement
                 p.SmokeCounter++;
                 if (p.SmokeCounter > 5)
                 {
-                    p.SmokeCounter = 5;
+                    p.SmokeCounter = 0;
                     smokePlumeParticles.AddParticle(p.position, new Vector3(0, 1, 0));
                 }
 
@@ -170,7 +170,7 @@ namespace GameStateManagement
                     foreach (Enemy ei in enemies)
                     {
                         if (ei.Alive == true)
-                            if (ei != e)
+                            if (ei.id > e.id)
                             {
                                 if (Vector3.Distance(ei.position, e.position) < 2f)
                                 {
@@ -179,7 +179,7 @@ namespace GameStateManagement
                                     ei.PivotsPast = 0;
 
                                     e.curDir = ReverseDir(e.curDir);
-                                    e.nextDir = ei.curDir;
+                                    e.nextDir = e.curDir;
                                     e.PivotsPast = 0;
                                     e.PivotsToDirChange = random.Next(0, 6);
 
@@ -211,11 +211,6 @@ namespace GameStateManagement
 
                         BoundingSphere enemyFieldOfView = new BoundingSphere();
 
-                        foreach (Player p in players)
-                        {
-                            enemyFieldOfView.Center = p.position;
-                        }
-
                         enemyFieldOfView.Radius = 2f;
 
                         bool canShoot = false;
@@ -226,9 +221,14 @@ namespace GameStateManagement
 
                             BoundingSphere bulletSphere = new BoundingSphere(checkEnemyPos, 6f);
 
-                            if (enemyFieldOfView.Intersects(bulletSphere))
+                            foreach (Player p in players)
                             {
-                                canShoot = true;
+                                enemyFieldOfView.Center = p.position;
+
+                                if (enemyFieldOfView.Intersects(bulletSphere))
+                                {
+                                    canShoot = true;
+                                }
                             }
                         }
 

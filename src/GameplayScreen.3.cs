@@ -240,7 +240,7 @@ namespace GameStateManagement
             if (curTime > 500) enemyInvinTime = 7;
             if (curTime > 1500) enemyInvinTime = 5;
             if (curTime > 2500) enemyInvinTime = 4;
-            if (curTime > EnemyDirChangeMinDelay) enemyInvinTime = 3;
+            if (curTime > 3000) enemyInvinTime = 3;
             if (curTime > 3500) enemyInvinTime = 2;
             if (curTime > 4000) enemyInvinTime = 1;
             if (curTime > 4500) enemyInvinTime = 0;

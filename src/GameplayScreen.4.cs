@@ -699,7 +699,7 @@ namespace GameStateManagement
 								GamePadState gamePadState = GamePad.GetState(playerIndex);
 								Vector2 flick = gamePadState.ThumbSticks.Right;
 								flick.Normalize();
-								if (flick.Length() > 0.5f)
+								if (gamePadState.ThumbSticks.Right.Length() > 0.5f)
 								{
 										float speed = 0.002f;
 										if (flick.X>0){
@@ -1089,7 +1089,7 @@ namespace GameStateManagement
 							}
 							if (Pacifist==true){
 								SCORE+=1000;
-								Screen= "Pacifist Bonus: "+1000;	
+								Screen= (Warlord==true ? Screen+"\n" : "")+"Pacifist Bonus: "+1000;	
 							}
 							UpdateAwards_LevelEnded();
 						if(DemoMode==false){
@@ -1131,7 +1131,7 @@ namespace GameStateManagement
 							}
 							if (Pacifist==true){
 								SCORE+=1000;
-								Screen= "Pacifist Bonus: "+1000;	
+								Screen= (Warlord==true ? Screen+"\n" : "")+"Pacifist Bonus: "+1000;	
 							}
 							UpdateAwards_LevelEnded();
 							if (DemoMode==false){

@@ -412,7 +412,7 @@ namespace GameStateManagement
         {
             NumPPloops++;
             int Pivots = pivots.Count;
-            int Index = random.Next(0, Pivots-1);
+            int Index = random.Next(0, Pivots);
             foreach (Player p in players)
             {
                 if (p.PlayerID == Player_Died_ID)
@@ -434,6 +434,7 @@ namespace GameStateManagement
                     else
                     {
                         NewPlayerPosition();
+                        return;
                     }
 
                     //set back to true:
@@ -457,6 +458,7 @@ namespace GameStateManagement
                         if (Vector3.Distance(e.position, p.position) < Distance)
                         {
                             NewPlayerPosition();
+                            return;
                         }
                     }
                     foreach (Bullet b in bullets)
@@ -468,6 +470,7 @@ namespace GameStateManagement
                             if (Vector3.Distance(b.position, p.position) < Distance)
                             {
                                 NewPlayerPosition();
+                                return;
                             }                              
                         }
                     }
@@ -476,6 +479,7 @@ namespace GameStateManagement
                         if (Vector3.Distance(pu.position, p.position) < Distance)
                         {
                             NewPlayerPosition();
+                            return;
                         }
                     }
                     foreach (Pellet pel in pellets)
@@ -483,6 +487,7 @@ namespace GameStateManagement
                         if (Vector3.Distance(pel.position, p.position) < Distance)
                         {
                             NewPlayerPosition();
+                            return;
                         }
                     }
                     Direction Dir = GetNewDirection(Left, Right, Up, Down);

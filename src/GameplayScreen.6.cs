@@ -195,6 +195,8 @@ namespace GameStateManagement
                             if (HUD_LifeAlpha[i] <= DEST_MAX_A) 
                                 HUD_LifeJustFilled[i] = false;
                         }
+                        else
+                            HUD_LifeDestAlpha[i] = 0.0f;
                         CalcAlpha(ref HUD_LifeAlpha[i], ref HUD_LifeDestAlpha[i], 0.025f, 0.025f);
                         
                         Rectangle lifeRect = new Rectangle(titleSafeArea.X + INI_X2 + LIFE_BETWEEN * i, y2,
@@ -423,6 +425,8 @@ namespace GameStateManagement
                             if (HUD2_LifeAlpha[i] <= DEST_MAX_A) 
                                 HUD2_LifeJustFilled[i] = false;
                         }
+                        else
+                            HUD2_LifeDestAlpha[i] = 0.0f;
                         CalcAlpha(ref HUD2_LifeAlpha[i], ref HUD2_LifeDestAlpha[i], 0.025f, 0.025f);
                         
                         Rectangle lifeRect = new Rectangle(titleSafeArea.X + INI_X2 + LIFE_BETWEEN * i, y2,
@@ -516,9 +520,9 @@ namespace GameStateManagement
         private void CalcAlpha(ref float curVal, ref float destVal, float upSpeed, float downSpeed)
         {
             if (curVal < destVal)
-                curVal += upSpeed;
-            if (curVal > destVal)
-                curVal -= downSpeed;
+                curVal = System.Math.Min(curVal + upSpeed, destVal);
+            else if (curVal > destVal)
+                curVal = System.Math.Max(curVal - downSpeed, destVal);
         }
 
 

@@ -734,7 +734,7 @@ namespace GameStateManagement
                         player.SmokeCounter++;
                         if (player.SmokeCounter > 5)
                         {
-                            player.SmokeCounter = 5;
+                            player.SmokeCounter = 0;
                             smokePlumeParticles.AddParticle(player.position, new Vector3(0, 1, 0));
                         }
                         player.FireCounter++;

@@ -354,7 +354,7 @@ namespace GameStateManagement
                     if (testSphere.Intersects(blockSphere))
                     {
                         temp = NewOffsetPosition(curPos);
-                        break;
+                        return temp;
                     }
                 }
 
@@ -659,10 +659,10 @@ namespace GameStateManagement
                         }
                     }
 
-                    //check agenst other enemy tanks
+                    //check agenst other enemy tanks, each pair once
                     foreach (Enemy other in enemies)
                     {
-                        if ((other.Alive == true) && (other != e))
+                        if ((other.Alive == true) && (other.id > e.id))
                         {
                             float checkDist = 2f;
 
@@ -675,7 +675,7 @@ namespace GameStateManagement
                                 other.PivotsPast = 0;
 
                                 e.curDir = ReverseDir(e.curDir);
-                                e.nextDir = other.curDir;
+                                e.nextDir = e.curDir;
                                 e.PivotsPast = 0;
 
                                 e.PivotsToDirChange = random.Next(0, 6);
@@ -712,11 +712,6 @@ namespace GameStateManagement
 
                         BoundingSphere playerSphere = new BoundingSphere();
 
-                        foreach (Player player in players)
-                        {
-                            playerSphere.Center = player.position;
-                        }
-
                         playerSphere.Radius = 2f;
 
                         bool hitPlayer = false;
@@ -727,9 +722,14 @@ namespace GameStateManagement
 
                             BoundingSphere shootingSphere = new BoundingSphere(shootPos, 6f);
 
-                            if (playerSphere.Intersects(shootingSphere))
+                            foreach (Player player in players)
                             {
-                                hitPlayer = true;
+                                playerSphere.Center = player.position;
+
+                                if (playerSphere.Intersects(shootingSphere))
+                                {
+                                    hitPlayer = true;
+                                }
                             }
                         }
 

@@ -489,6 +489,7 @@ namespace GameStateManagement
                                         soundBank.PlayCue("blockhit");
                                     }
                                 }
+                                break;
                             }
                         }
                     }
@@ -872,6 +873,7 @@ namespace GameStateManagement
                 sm.DrawWithShadowMap = true;
                 sm.texture = enemyTexture;
                 sm.model = powerupParticleMesh;
+                sm.ID = prt.id;
                 sm.world = prt.rotation * Matrix.CreateScale(0.05f) * Matrix.CreateTranslation(prt.position);
                 shadowComponent.SetParameters(sm);
                 shadowedModels.Add(sm);
@@ -895,7 +897,7 @@ namespace GameStateManagement
                             if (d.ID == a.id)
                             {
                                 a.alpha = a.alpha - 0.01f;
-                                d.world = a.rotation * Matrix.CreateScale(1f) * Matrix.CreateTranslation(a.position);
+                                d.world = a.rotation * Matrix.CreateScale(0.05f) * Matrix.CreateTranslation(a.position);
                                 if (a.alpha <= 0)
                                 {
                                     powerupParticles.RemoveAt(i);

@@ -138,6 +138,37 @@ namespace GameStateManagement.Tests
             }
         }
 
+        [Fact]
+        public void EnemiesSeeEitherTank()
+        {
+            using (var run = new GameRun(fullVersion: true))
+            {
+                run.Press("A");
+                run.UntilScreen("Single Player", 900);
+                run.Press("DPadRight", "A", "wait 40", "A", "wait 40", "A", "2 A", "Start", "B");
+                run.UntilScreen("Lives 3", 900);
+                GameplayScreen game = run.Top<GameplayScreen>();
+                run.Press("DPadUp 10", "2 DPadUp 10");
+
+                // An enemy due to look for a target faces the first tank from far below it, and the
+                // second tank is off its line: it sees the first.
+                object first = Players(game).First(), second = Players(game).Last();
+                var enemies = ((IEnumerable)F(game, "enemies")).Cast<object>().ToList();
+                foreach (object e in enemies)
+                    Set(e, "position", new Vector3(1000, 0, 1000 + 10 * enemies.IndexOf(e)));
+                object enemy = enemies[0];
+                Vector3 at = (Vector3)F(first, "position");
+                Set(second, "position", at + new Vector3(40, 0, 0));
+                Set(enemy, "position", at + new Vector3(0, 0, -200));
+                Set(enemy, "curDir", Direction.Up);
+                Set(enemy, "nextDir", Direction.Up);
+                Set(enemy, "HasJustSeenPlayer", false);
+                Set(enemy, "TimeSinceShootCheck", int.MinValue / 2);
+                run.Frames(1);
+                Assert.True((bool)F(enemy, "HasJustSeenPlayer"));
+            }
+        }
+
         static IEnumerable<object> Players(GameplayScreen g) => ((IEnumerable)F(g, "players")).Cast<object>();
 
         static object Player(GameplayScreen g, int id) => Players(g).Single(p => (int)F(p, "PlayerID") == id);
@@ -153,6 +184,9 @@ namespace GameStateManagement.Tests
         static void EnemyBulletAt(GameplayScreen g, int id) =>
             typeof(GameplayScreen).GetMethod("CreateBullet", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(g, new object[] { Position(g, id), Vector3.Zero, Vector3.Zero, false, 0 });
+
+        static void Set(object o, string name, object value) =>
+            o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, value);
 
         static object F(object o, string name) =>
             o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);

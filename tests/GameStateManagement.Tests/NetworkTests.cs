@@ -197,6 +197,57 @@ namespace GameStateManagement.Tests
         }
 
         [Fact]
+        public void TheHostsEnemiesSeeEitherTankAndTurnBackFromEachOther()
+        {
+            using (var host = new GameRun(fullVersion: true))
+            using (var guest = new GameRun(fullVersion: true))
+            {
+                var c = new Consoles(host, guest);
+                c.StartGame();
+                GameplayScreen h = host.Top<GameplayScreen>();
+                foreach (object p in Players(h))
+                    Set(p, "InvincabilityTime", TimeSpan.FromSeconds(60));
+                var enemies = Enemies(h).ToList();
+                foreach (object e in enemies)
+                    Set(e, "position", new Vector3(1000, 0, 1000 + 10 * enemies.IndexOf(e)));
+
+                // An enemy due to look for a target faces the first tank from far below it, and the
+                // second tank is off its line: it sees the first.
+                object first = Players(h).First(), enemy = enemies[0];
+                Vector3 at = (Vector3)F(first, "position");
+                Set(Players(h).Last(), "position", at + new Vector3(40, 0, 0));
+                Place(enemy, at + new Vector3(0, 0, -200), Direction.Up);
+                Set(enemy, "HasJustSeenPlayer", false);
+                Set(enemy, "TimeSinceShootCheck", int.MinValue / 2);
+                c.OnlyHost();
+                Assert.True((bool)F(enemy, "HasJustSeenPlayer"));
+
+                // Two enemies head for each other on a crossing's road to the right: the first frame
+                // they touch, each turns back once.
+                var pivots = ((IEnumerable)F(h, "pivots")).Cast<object>().ToList();
+                Func<Vector3, char, bool> piece = (p, kind) => pivots.Any(q => (char)F(q, "chrKind") == kind
+                    && Vector3.Distance((Vector3)F(q, "position"), p) < 0.01f);
+                Vector3 cross = pivots.Select(q => (Vector3)F(q, "position"))
+                    .First(p => piece(p, '5') && piece(p + new Vector3(4, 0, 0), 'l'));
+                Place(enemies[0], cross + new Vector3(1, 0, 0), Direction.Right);
+                Place(enemies[1], cross + new Vector3(2.9f, 0, 0), Direction.Left);
+                c.OnlyHost();
+                Assert.Equal(Direction.Left, F(enemies[0], "curDir"));
+                Assert.Equal(Direction.Right, F(enemies[1], "curDir"));
+            }
+        }
+
+        /// <summary>Puts an enemy at a place, heading one way at the slowest speed, with no turn due.</summary>
+        static void Place(object enemy, Vector3 position, Direction dir)
+        {
+            Set(enemy, "position", position);
+            Set(enemy, "curDir", dir);
+            Set(enemy, "nextDir", dir);
+            Set(enemy, "SpeedLevel", 1);
+            Set(enemy, "PivotsToDirChange", 10);
+        }
+
+        [Fact]
         public void TheNetworkGameOverIsSharedAndBothVotingYesReturnsToTheLobby()
         {
             using (var host = new GameRun(fullVersion: true))

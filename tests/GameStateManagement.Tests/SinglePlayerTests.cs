@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
@@ -298,6 +299,42 @@ namespace GameStateManagement.Tests
             }
         }
 
+        [Fact]
+        public void EnemiesThatMeetTurnBackFromEachOther()
+        {
+            using (var run = new GameRun())
+            {
+                GameplayScreen g = StartSinglePlayer(run);
+                run.Press("DPadLeft");
+
+                // Two enemies head for each other on a crossing's road to the right; the others are parked far off.
+                IList pivots = List(g, "pivots");
+                Func<Vector3, char, bool> piece = (at, kind) => pivots.Cast<object>()
+                    .Any(p => Get<char>(p, "chrKind") == kind && Vector3.Distance(Position(p), at) < 0.01f);
+                Vector3 cross = pivots.Cast<object>().Select(Position)
+                    .First(at => piece(at, '5') && piece(at + new Vector3(4, 0, 0), 'l'));
+                var enemies = List(g, "enemies").Cast<object>().ToList();
+                for (int i = 2; i < enemies.Count; i++)
+                    Set(enemies[i], "position", new Vector3(1000 + 10 * i, 0, 1000));
+                object a = enemies[0], b = enemies[1];
+                foreach (var (enemy, x, dir) in new[] { (a, 1f, Direction.Right), (b, 2.9f, Direction.Left) })
+                {
+                    Set(enemy, "position", cross + new Vector3(x, 0, 0));
+                    Set(enemy, "curDir", dir);
+                    Set(enemy, "nextDir", dir);
+                    Set(enemy, "SpeedLevel", 1);
+                    Set(enemy, "PivotsToDirChange", 10);
+                }
+
+                // The first frame they touch, each turns back once, and they part.
+                run.Frames(1);
+                Assert.Equal(Direction.Left, Get<Direction>(a, "curDir"));
+                Assert.Equal(Direction.Right, Get<Direction>(b, "curDir"));
+                run.Frames(5);
+                Assert.True(Position(b).X - Position(a).X > 2f);
+            }
+        }
+
         #endregion
 
         #region Death, level flow, trial limit, game over
@@ -316,8 +353,20 @@ namespace GameStateManagement.Tests
                 Assert.Contains("Lives 2 |", run.Screen);
                 Assert.True(run.Has<MessageBoxScreen>());
 
+                // The respawn takes a crossing clear of enemies and their shots, pellets and power-ups,
+                // asking 20 of room, 10 after 100 tries and 5 after 150. Spent shots lying 5.7 off every
+                // crossing leave none with 10: the first crossing tried after 150 tries is taken, and the
+                // respawn stops there.
+                var shots = List(g, "bullets").Cast<object>().Where(b => !Alive(b) && !Get<bool>(b, "FromPlayer")).ToList();
+                var spots = new List<Vector3>();
+                foreach (object cross in List(g, "pivots").Cast<object>().Where(p => Get<char>(p, "chrKind") == '5'))
+                    if (!spots.Any(at => Vector3.Distance(at, Position(cross)) < 10))
+                        spots.Add(Position(cross) + new Vector3(4, 0, 4));
+                for (int i = 0; i < spots.Count; i++)
+                    Set(shots[i], "position", spots[i]);
                 run.Press("A");
                 Assert.False(run.Has<MessageBoxScreen>());
+                Assert.InRange(Get<int>(g, "NumPPloops"), 151, 200);
                 object tank = Tank(g);
                 Assert.True(Alive(tank));
                 // With most of its five seconds left, the respawned tank gives off red sparkles every
