@@ -327,22 +327,6 @@ namespace GameStateManagement
                 }
             }
         }
-        /// <summary>
-        /// Counts alive blocks.
-        /// </summary>
-        int GetBlockCount(ref List<Block> blocks)
-        {
-            int c = 0;
-            for (int i = 0; i < blocks.Count; i++)
-            {
-                if (blocks[i].Alive)
-                {
-                    c++;
-                }
-
-            }
-            return c;
-        }
 
 
         /// <summary>
