@@ -198,9 +198,9 @@ namespace GameStateManagement.Tests
                 Assert.Equal(2, Lives(g, 2));
                 Assert.True((bool)F(h, "Warlord") == false && (bool)F(g, "Warlord") == false);
 
-                // The rest of the pellets: the host completes the level, both go to level 2 with
+                // The rest of level 1's pellets: the host completes the level, both go to level 2 with
                 // the same score.
-                while (Alive(g, "pellets").Any())
+                while ((int)F(g, "GAME_LEVEL") == 1 && Alive(g, "pellets").Any())
                 {
                     Set(Player(g, 2), "position", F(Alive(g, "pellets").First(), "position"));
                     c.Tick(c.Both, 4);
