@@ -13,7 +13,7 @@ using Microsoft.Xna.Framework.Content;
 
 namespace GameStateManagement
 {
-    class D2ParticleComponent : Microsoft.Xna.Framework.DrawableGameComponent
+    class D2ParticleComponent : DrawableGameComponent
     {
         private ContentManager content;
         private ScreenManager screenManager;
