@@ -104,7 +104,7 @@ namespace GameStateManagement
         /// <summary>
         /// When false, Draw does nothing at all; toggled by Stop and Start.
         /// </summary>
-        bool DoStuff = true;
+        bool IsRunning = true;
 
         /// <summary>
         /// When true, blocks use doubled texture tiling (see GetBlockTexCoords).
@@ -366,12 +366,12 @@ namespace GameStateManagement
 
         public void Stop()
         {
-            DoStuff = false;
+            IsRunning = false;
         }
 
         public void Start()
         {
-            DoStuff = true;
+            IsRunning = true;
         }
 
 
@@ -382,7 +382,7 @@ namespace GameStateManagement
         /// </summary>
         public void Draw(List<ShadowedModel> shadowedModelList, Sprite s, RenderState r, DebugCounter dc, SpriteBatch spriteBatch)
         {
-            if (DoStuff)
+            if (IsRunning)
             {
                 lightViewProjection = CreateLightViewProjectionMatrix();
 
