@@ -55,7 +55,7 @@ namespace GameStateManagement
             settings.MinVerticalVelocity = 1.0f;
             settings.MaxVerticalVelocity = 4.0f;
 
-            settings.Gravity = settings.Gravity = new Vector3(-5, 2, 1);
+            settings.Gravity = new Vector3(-5, 2, 1);
 
             settings.EndVelocity = 0.75f;
 
