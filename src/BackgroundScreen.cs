@@ -56,7 +56,7 @@ namespace GameStateManagement
 
 			backgroundTexture = content.Load<Texture2D>("background");
 
-			TimeSinceStart = System.Environment.TickCount;
+			TimeSinceStart = Environment.TickCount;
         }
 
 

@@ -15,8 +15,8 @@ namespace GameStateManagement
         public MultiplayerMenuScreen()
             : base("")
         {
-            this.IsPopup = true;
-            this.DontCancelWhenNotInFocues = true;
+            IsPopup = true;
+            DontCancelWhenNotInFocues = true;
             Type = 2;
             MenuEntry local = new MenuEntry("Local");
             MenuEntry live = new MenuEntry("LIVE");

@@ -194,7 +194,7 @@ namespace GameStateManagement
                 bool With = false;
                 bool Without = false;
 
-                foreach (SignedInGamer g in Microsoft.Xna.Framework.GamerServices.Gamer.SignedInGamers)
+                foreach (SignedInGamer g in Gamer.SignedInGamers)
                 {
                     if (g != null)
                     {
@@ -341,9 +341,8 @@ namespace GameStateManagement
             // 1f = 255 out of 255
             // 0f = 0 out of 255
 
-            float newAlpha = TransitionAlpha / 255f;
+            float alpha = TransitionAlpha / 255f;
 
-            float alpha = newAlpha;
             if (alpha > maxAlpha) alpha = maxAlpha;
             if (alpha < 0) alpha = 0;
 
