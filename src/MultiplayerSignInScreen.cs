@@ -189,10 +189,8 @@ namespace GameStateManagement
             // by PlayerIndex to the claimed pads.
             if (Player1SignedIn && Player2SignedIn)
             {
-                // With records a profile on the player 1 pad, and Without records one on the
-                // player 2 pad.
-                bool With = false;
-                bool Without = false;
+                bool player1HasProfile = false;
+                bool player2HasProfile = false;
 
                 foreach (SignedInGamer g in Gamer.SignedInGamers)
                 {
@@ -200,28 +198,26 @@ namespace GameStateManagement
                     {
                         if (Player1SignedIn && g.PlayerIndex == Player1Index)
                         {
-                            With = true;
+                            player1HasProfile = true;
                             P1GT = g.Gamertag;
                         }
 
                         if (Player2SignedIn && g.PlayerIndex == Player2Index)
                         {
-                            Without = true;
+                            player2HasProfile = true;
                             P2GT = g.Gamertag;
                         }
                     }
                 }
 
-                // If only the player 2 pad has a profile, With is false and Without true, which
-                // selects the player 1 message.
-                if (!With || !Without)
+                if (!player1HasProfile || !player2HasProfile)
                 {
                     string MessageStuff = "";
-                    if (!With && Without) // Player 1 is not signed in
+                    if (!player1HasProfile && player2HasProfile) // Player 1 is not signed in
                         MessageStuff = "Player 1 does not have a signed in profile!";
-                    if (With && !Without) // Player 2 is not signed in
+                    if (player1HasProfile && !player2HasProfile) // Player 2 is not signed in
                         MessageStuff = "Player 2 does not have a signed in profile!";
-                    if (!With && !Without) // Neither player is signed in.
+                    if (!player1HasProfile && !player2HasProfile) // Neither player is signed in.
                         MessageStuff = "Neither player has a signed in profile!";
 
                     // The box is built without its default usage text and spells out its own A and
@@ -285,17 +281,17 @@ namespace GameStateManagement
             string Player2Sign = "Player 2: Press A to join!";
             if (Player2SignedIn) Player2Sign = "Ready!";
 
-            SpriteFont SendTo = ScreenManager.Font;
+            SpriteFont font = ScreenManager.Font;
 
             // Player 1's line ends at the centre line and player 2's line starts there; each is
             // centred horizontally by its measured width.
-            DrawOutlinedString(spriteBatch, SendTo, Player1Sign, new Vector2(Center.X - SendTo.MeasureString(Player1Sign).X / 2, Center.Y - SendTo.MeasureString(Player1Sign).Y / 2 - 0), Color.White, Color.Black);
-            DrawOutlinedString(spriteBatch, SendTo, Player2Sign, new Vector2(Center.X - SendTo.MeasureString(Player2Sign).X / 2, Center.Y + SendTo.MeasureString(Player2Sign).Y / 2 + 0), Color.White, Color.Black);
+            DrawOutlinedString(spriteBatch, font, Player1Sign, new Vector2(Center.X - font.MeasureString(Player1Sign).X / 2, Center.Y - font.MeasureString(Player1Sign).Y / 2 - 0), Color.White, Color.Black);
+            DrawOutlinedString(spriteBatch, font, Player2Sign, new Vector2(Center.X - font.MeasureString(Player2Sign).X / 2, Center.Y + font.MeasureString(Player2Sign).Y / 2 + 0), Color.White, Color.Black);
 
             string PressStartText = "Waiting...";
             if (Player1SignedIn && Player2SignedIn) PressStartText = "Press START to begin!";
             // Anchored so the prompt's bottom edge meets the bottom of the title safe area.
-            DrawOutlinedString(spriteBatch, SendTo, PressStartText, new Vector2(Center.X - SendTo.MeasureString(PressStartText).X / 2, TitleSafeArea.Y + TitleSafeArea.Height - SendTo.MeasureString(PressStartText).Y), Color.White, Color.Black);
+            DrawOutlinedString(spriteBatch, font, PressStartText, new Vector2(Center.X - font.MeasureString(PressStartText).X / 2, TitleSafeArea.Y + TitleSafeArea.Height - font.MeasureString(PressStartText).Y), Color.White, Color.Black);
 
             spriteBatch.End();
         }
