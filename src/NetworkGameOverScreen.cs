@@ -85,8 +85,8 @@ namespace GameStateManagement
             if (IsActive)
             {
                 int prevGamePadButtonIndex = 0;
-                bool doBeatYou = false;
-                bool doTheyBeatU = false;
+                bool playAgain = false;
+                bool leaveSession = false;
                 int CurrentTime = Environment.TickCount;
 
                 for (PlayerIndex i = new PlayerIndex(); (int)i < 4; ++i)
@@ -138,9 +138,9 @@ namespace GameStateManagement
                         }
 
                         if (yesSelect == OtherGuyYesSelect && lockedIn == true && OtherGuyLockedIn == true && yesSelect) //both agreed, let's play again
-                            doBeatYou = true;
+                            playAgain = true;
                         if (!yesSelect && lockedIn)
-                            doTheyBeatU = true;
+                            leaveSession = true;
 
                     }
 
@@ -148,10 +148,10 @@ namespace GameStateManagement
                     prevGamePadButtonIndex++;
                 }
 
-                if (doBeatYou && networkSession.IsHost && networkSession.SessionState == NetworkSessionState.Playing)
+                if (playAgain && networkSession.IsHost && networkSession.SessionState == NetworkSessionState.Playing)
                     networkSession.EndGame();
 
-                if (doTheyBeatU)
+                if (leaveSession)
                 {
                     lockedIn = false;
                     foreach (LocalNetworkGamer local in networkSession.LocalGamers)
