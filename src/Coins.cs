@@ -29,7 +29,7 @@ namespace GameStateManagement
         public int pointsPerCoin = 10;
         float colectRadiusSquared = 50.0F;
 
-        System.Random random = new System.Random();
+        Random random = new Random();
 
         public Coins(float waterLevel)
         {

@@ -9,7 +9,7 @@ namespace GameStateManagement
 {
     class GamePlayLevel_ArmyLevel : GameplayScreenParent
     {
-        private System.Random DELETEMERANDOM = new System.Random();
+        private Random DELETEMERANDOM = new Random();
 
         PirateShips battleships;
         CircularObstacles mines;

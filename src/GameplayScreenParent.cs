@@ -99,7 +99,7 @@ namespace GameStateManagement
         protected float scrollSpeed;
         float turboModifier;
         float dragModifier;
-        System.Random random = new System.Random();
+        Random random = new Random();
         
         /// <summary>
         /// With the alternator flipping each boosting frame, turbo fills the meter once every two
@@ -541,7 +541,7 @@ namespace GameStateManagement
             // AnimationPlayer can be built, so loading stops with an exception.
             SkinningData skinningData = Surfer.Tag as SkinningData;
             if (skinningData == null)
-                throw new System.InvalidOperationException("This model does not contain a SkinningData tag.");
+                throw new InvalidOperationException("This model does not contain a SkinningData tag.");
             SurferAnimationPlayer = new AnimationPlayer(skinningData);			
             // The clip named "Default Take" is started once here and then advanced every active
             // frame in Update.

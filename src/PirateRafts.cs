@@ -7,7 +7,6 @@
  * here rebuilds a height-map grid from its stored values.
  */
 using System;
-using GameStateManagement;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -29,7 +28,7 @@ namespace GameStateManagement
         /// </summary>
         Vector3 AvatarOffset = new Vector3(-10f, 5f, 15f);
 
-        System.Random random = new System.Random();
+        Random random = new Random();
 
         public Model sails;
 

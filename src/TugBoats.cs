@@ -31,7 +31,7 @@ namespace GameStateManagement
         private Vector3 AvatarOffset = new Vector3(0, 3, 0);
         private Vector3 steamOffset = new Vector3(0, 15, 0);
 
-        private System.Random random;
+        private Random random;
 
 
 

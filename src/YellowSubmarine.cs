@@ -34,7 +34,7 @@ namespace GameStateManagement
 
 
 
-        private System.Random random = new Random();
+        private Random random = new Random();
 
 
         private Vector3 portVectProw = new Vector3(27, 0, 6);
