@@ -337,7 +337,7 @@ namespace GameStateManagement
             cameraPosition = new Vector3(500, -100, -50);
             cameraLookAt = new Vector3();
             camLagX = 0;
-            cameraBearing = 1.5707964f;
+            cameraBearing = MathHelper.PiOver2;
             cameraPitch = 0.0f;
             aditionalCamLookAtZ = 10.0f;
             standardScrollSpeed = 0.7f;
@@ -1176,11 +1176,11 @@ namespace GameStateManagement
                         // at π.
                         if (state2counter < 20)
                         {
-                            surferRoll = (((float)state2counter) * 3.141592654f) / 20;
+                            surferRoll = (((float)state2counter) * MathHelper.Pi) / 20;
                         }
                         else
                         {
-                            surferRoll = 3.141592654f;
+                            surferRoll = MathHelper.Pi;
                         }
                     }
 				}
@@ -1233,14 +1233,14 @@ namespace GameStateManagement
    				
             // waveRot1 is kept within 0..2π.
             waveRot1 += 0.01f;
-            if (waveRot1 > 6.2831855f)
+            if (waveRot1 > MathHelper.TwoPi)
             {
-                waveRot1 -= 6.2831855f;
+                waveRot1 -= MathHelper.TwoPi;
             }
             waveRot2 -= 0.015f;
             if (waveRot1 < 0)
             {
-                waveRot1 += 6.2831855f;
+                waveRot1 += MathHelper.TwoPi;
             }
             
 
