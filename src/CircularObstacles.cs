@@ -45,7 +45,7 @@ namespace GameStateManagement
         /// Squared distance, so 900 means the surfer is hit within 30 units of an obstacle's
         /// centre.
         /// </summary>
-        public float colisionRadiusSquared = (float)900;
+        public float colisionRadiusSquared = 900f;
 
         public float spinSpeed = 0.01f;
         public float obstacleSpeed = 0.18f;

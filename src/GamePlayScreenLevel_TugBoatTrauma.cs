@@ -77,7 +77,7 @@ namespace GameStateManagement
                         int pixel = (numLevelInfoLines - levelInfoReaderLine - 1) * LevelInfo.Width + i;
                         if (!LevelInfoPixels[pixel].Equals(Color.White))
                         {
-                            float X = -200 * (float)i / (float)LevelInfo.Width + 100;
+                            float X = -200 * (float)i / LevelInfo.Width + 100;
                             if (LevelInfoPixels[pixel].R == 255)
                             {
                                 if(LevelInfoPixels[pixel].G == 0)

@@ -1176,7 +1176,7 @@ namespace GameStateManagement
                         // at π.
                         if (state2counter < 20)
                         {
-                            surferRoll = (((float)state2counter) * MathHelper.Pi) / 20;
+                            surferRoll = (state2counter * MathHelper.Pi) / 20;
                         }
                         else
                         {
@@ -1495,7 +1495,7 @@ namespace GameStateManagement
 				turboBarFillColour.B = turboBarBorderColour.B;
 				
 				// Fill width in pixels equals turboCount, from 0 to 120.
-				Rectangle turboBarToDraw = new Rectangle(turboBar.X, turboBar.Y, (int)turboCount, turboBar.Height);	
+				Rectangle turboBarToDraw = new Rectangle(turboBar.X, turboBar.Y, turboCount, turboBar.Height);	
 
                 spriteBatch.Draw(blank, turboBarToDraw, turboBarFillColour);
                 spriteBatch.Draw(boostBarTex, turboBarTexPos, Color.White);

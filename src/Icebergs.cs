@@ -70,7 +70,7 @@ namespace GameStateManagement
             // one. Direction (1, 0, 1) gives atan(1) + π/2 = 3π/4, while (1, 0, -1) gives -π/4 +
             // π/2 plus π, which is 5π/4. The sign of Z therefore tells the two halves of the
             // circle apart.
-            icebergRots[nextOverwrite] = (float)(System.Math.Atan((double)(direction.X / direction.Z))) + (float)(System.Math.PI / 2);
+            icebergRots[nextOverwrite] = (float)(System.Math.Atan(direction.X / direction.Z)) + (float)(System.Math.PI / 2);
             if (direction.Z < 0f)
             {
                 icebergRots[nextOverwrite] += (float)(System.Math.PI);

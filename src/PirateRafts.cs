@@ -50,7 +50,7 @@ namespace GameStateManagement
                     AvatarGenderNeutralAnimationPreset preset = AvatarGenderNeutralAnimationPreset.Celebrate;
                     // Steps 0 to 18 presets past Celebrate, because Next's upper bound is
                     // exclusive.
-                    preset = (AvatarGenderNeutralAnimationPreset)((int)preset + random.Next(0, 19));
+                    preset += random.Next(0, 19);
                     // Start an animation.
                     passengers[i].StartAnimation(preset, true);
                 }
