@@ -427,7 +427,7 @@ namespace GameStateManagement
 			boyds.reset();
             coins.reset();
 
-			this.ScreenManager.playerAvatar.StartAnimation(AvatarGenderNeutralAnimationPreset.Wave, true);
+			ScreenManager.playerAvatar.StartAnimation(AvatarGenderNeutralAnimationPreset.Wave, true);
 			
             // A new instance starts the song from the beginning instead of resuming the stopped
             // one.
@@ -492,11 +492,11 @@ namespace GameStateManagement
 			{
 				// Avatar setup is wrapped so that a failure there does not stop the rest of the
 				// level from loading.
-				this.ScreenManager.playerAvatar.StartAnimation(AvatarGenderNeutralAnimationPreset.Wave,false);
+				ScreenManager.playerAvatar.StartAnimation(AvatarGenderNeutralAnimationPreset.Wave,false);
 				// The avatar rides at a fixed offset from the surfer; Update repeats this
 				// placement every active frame.
-				this.ScreenManager.playerAvatar.Position = SurferPosition + playerAvatarOffset;
-				this.ScreenManager.playerAvatar.Update(new GameTime());
+				ScreenManager.playerAvatar.Position = SurferPosition + playerAvatarOffset;
+				ScreenManager.playerAvatar.Update(new GameTime());
 			}
 			catch
 			{
@@ -802,7 +802,7 @@ namespace GameStateManagement
 						gameState++;
 						gameStateCounter = 0;
 						// Play (state 3) starts with the avatar blending into its celebrate pose.
-						this.ScreenManager.playerAvatar.blendTo(PlayerAvatarPreset.Celebrate);
+						ScreenManager.playerAvatar.blendTo(PlayerAvatarPreset.Celebrate);
 					}
 							
 					windForce = 0.0005f;
@@ -828,9 +828,9 @@ namespace GameStateManagement
                         
                         // The score and stats are submitted once. A true result marks that saved
                         // data needs writing.
-                        if (this.ScreenManager.scores.submitScore(this.levelNumber, score, this.ScreenManager.playerName, boyds.numBoydsPassedTotal, boyds.maxStreak, coins.coinsCollected, this.timesWipedOut, (PlayerIndex)this.ControllingPlayer))
+                        if (ScreenManager.scores.submitScore(levelNumber, score, ScreenManager.playerName, boyds.numBoydsPassedTotal, boyds.maxStreak, coins.coinsCollected, timesWipedOut, (PlayerIndex)ControllingPlayer))
                         { // if this returns true, then there is new scores to load
-                            this.ScreenManager.saveNeeded = true;
+                            ScreenManager.saveNeeded = true;
 
 
                         }
@@ -862,37 +862,37 @@ namespace GameStateManagement
                         { // This was 210, but looking to see if waiting around a bit longer means people check out all the stats - as there was some negative feedback about losing the options in a wipeout
 
 
-                            this.ScreenManager.AddScreen(new EndOfLevelMenu(), ControllingPlayer);
+                            ScreenManager.AddScreen(new EndOfLevelMenu(), ControllingPlayer);
 
                             // Check to see if the player has completed the challenge levels - and so should unlock a challenge level
-                            if (this.ScreenManager.challengeWinConditions.conditionsSet)
+                            if (ScreenManager.challengeWinConditions.conditionsSet)
                             {
 
                                 // Reaching the check with challenge conditions set marks a save as
                                 // needed, whatever the result.
-                                this.ScreenManager.saveNeeded = true; // as the player has met the conditions for completing the level successfully
+                                ScreenManager.saveNeeded = true; // as the player has met the conditions for completing the level successfully
 
                                 // The whole screen is passed to the victory check, which can read
                                 // the public score, timesWipedOut, boyds and coins.
-                                if (this.ScreenManager.challengeWinConditions.CheckVictoryConditions(this))
+                                if (ScreenManager.challengeWinConditions.CheckVictoryConditions(this))
                                 { // user has won a challenge!
-                                    this.ScreenManager.scores.setChallengeCompleted(this.ScreenManager.playerName, this.ScreenManager.challengeWinConditions.challengeNumber);
+                                    ScreenManager.scores.setChallengeCompleted(ScreenManager.playerName, ScreenManager.challengeWinConditions.challengeNumber);
                                     // Challenge number 12 gets its own message; every other
                                     // cleared challenge gets the same one.
-                                    if (this.ScreenManager.challengeWinConditions.challengeNumber == 12)
+                                    if (ScreenManager.challengeWinConditions.challengeNumber == 12)
                                     {
-                                        this.ScreenManager.AddScreen(new MessageBoxScreen("All Challenge Clear!" + "\n" +
+                                        ScreenManager.AddScreen(new MessageBoxScreen("All Challenge Clear!" + "\n" +
                                             "Dude, you like just won The Cup!", false), ControllingPlayer);
                                     }
                                     else
                                     {
-                                        this.ScreenManager.AddScreen(new MessageBoxScreen("Challenge Clear - sweet!" + "\n" +
+                                        ScreenManager.AddScreen(new MessageBoxScreen("Challenge Clear - sweet!" + "\n" +
                                             "But can you beat the next one?", false), ControllingPlayer);
                                     }
                                 }
                                 else
                                 {
-                                    this.ScreenManager.AddScreen(new MessageBoxScreen("Dude, just missed out this time" + "\n" +
+                                    ScreenManager.AddScreen(new MessageBoxScreen("Dude, just missed out this time" + "\n" +
                                         "Try again...", false), ControllingPlayer);
                                 }
 
@@ -1194,8 +1194,8 @@ namespace GameStateManagement
                 // at the same offset used in LoadContent.
                 try
                 {
-                    this.ScreenManager.playerAvatar.Update(gameTime);
-                    this.ScreenManager.playerAvatar.Position = SurferPosition + playerAvatarOffset;
+                    ScreenManager.playerAvatar.Update(gameTime);
+                    ScreenManager.playerAvatar.Position = SurferPosition + playerAvatarOffset;
                 }
                 catch
                 {
@@ -1643,9 +1643,9 @@ namespace GameStateManagement
 			drawPart(beach,finishLinePos,0,viewToUse);
 			
             // Both object sets share the transforms scratch array with drawPart.
-            boyds.Draw(viewToUse, this.projectionMatrix, transforms);
+            boyds.Draw(viewToUse, projectionMatrix, transforms);
                     
-            coins.Draw(viewToUse, this.projectionMatrix, transforms);
+            coins.Draw(viewToUse, projectionMatrix, transforms);
 
             // Level models draw after the shared objects and before the surfer.
             LevelSpecificDrawScene(viewToUse);
@@ -1687,7 +1687,7 @@ namespace GameStateManagement
                     // Update.
                     effect.Parameters["Bones"].SetValue(bones);
                     effect.Parameters["View"].SetValue(view);
-                    effect.Parameters["Projection"].SetValue(this.projectionMatrix);
+                    effect.Parameters["Projection"].SetValue(projectionMatrix);
 
                 }
                 mesh.Draw();
@@ -1701,18 +1701,18 @@ namespace GameStateManagement
             {                             
                 if (initialAvatarRot < 4.712389f)
                 {                    
-                    this.ScreenManager.playerAvatar.Draw(viewToUse, this.projectionMatrix, surferRoll, -initialAvatarRot);
+                    ScreenManager.playerAvatar.Draw(viewToUse, projectionMatrix, surferRoll, -initialAvatarRot);
                 }
                 else
                 {
-                    this.ScreenManager.playerAvatar.Draw(viewToUse, this.projectionMatrix, surferRoll, MathHelper.PiOver2);
+                    ScreenManager.playerAvatar.Draw(viewToUse, projectionMatrix, surferRoll, MathHelper.PiOver2);
                 }
             }
             else
             {            
                 //draw avatar
                 
-            	this.ScreenManager.playerAvatar.Draw(viewToUse, this.projectionMatrix, surferRoll, -(avgStickLX / 2) + MathHelper.PiOver2);
+            	ScreenManager.playerAvatar.Draw(viewToUse, projectionMatrix, surferRoll, -(avgStickLX / 2) + MathHelper.PiOver2);
             }
 
         }

@@ -73,7 +73,7 @@ namespace GameStateManagement
 
             spriteBatch.DrawString(font, instructionsString, instructionsPosition, Color.White);
 
-            spriteBatch.Draw(this.ScreenManager.MenuTitles[titleNumber],
+            spriteBatch.Draw(ScreenManager.MenuTitles[titleNumber],
                         menuTitlePosition,
                         titleColor);
 

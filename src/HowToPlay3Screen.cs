@@ -63,7 +63,7 @@ namespace GameStateManagement
             Vector2 stringPosition = new Vector2(150,200);
 
             float transPosSquared = (float)Math.Pow(TransitionPosition, 2.0);
-            if (this.ScreenState == ScreenState.TransitionOn)
+            if (ScreenState == ScreenState.TransitionOn)
             {
                 stringPosition.Y += transPosSquared * 256;
             }
@@ -85,7 +85,7 @@ namespace GameStateManagement
             Color titleColor = new Color(192, 192, 192, TransitionAlpha);
             Color buttonColor = new Color(255, 255, 255, TransitionAlpha);
 
-            if (this.ScreenState == ScreenState.TransitionOn)
+            if (ScreenState == ScreenState.TransitionOn)
             {
                 titlePosition.X -= TransitionPosition * 24;
             }

@@ -77,8 +77,8 @@ namespace GameStateManagement
             // Draw each menu entry in turn.
             spriteBatch.Begin();
 
-            spriteBatch.DrawString(font, this.instructionsString, position, Color.White);
-            spriteBatch.Draw(this.ScreenManager.howToPlayImg1, imgPos, entryColor);
+            spriteBatch.DrawString(font, instructionsString, position, Color.White);
+            spriteBatch.Draw(ScreenManager.howToPlayImg1, imgPos, entryColor);
 
             spriteBatch.Draw(ScreenManager.MenuTitles[titleNumber], titlePosition, titleShadowColor);
 
@@ -95,10 +95,10 @@ namespace GameStateManagement
                    0, Vector2.Zero, 0.75f, SpriteEffects.None, 0);
             controlsPos.X -= 276;
             controlsPos.Y -= 30;
-            spriteBatch.DrawString(this.ScreenManager.buttonsFont, "'", controlsPos, entryColor,
+            spriteBatch.DrawString(ScreenManager.buttonsFont, "'", controlsPos, entryColor,
                    0, Vector2.Zero, 0.5f, SpriteEffects.None, 0);
             controlsPos.X += 260;
-            spriteBatch.DrawString(this.ScreenManager.buttonsFont, ")", controlsPos, entryColor,
+            spriteBatch.DrawString(ScreenManager.buttonsFont, ")", controlsPos, entryColor,
                    0, Vector2.Zero, 0.5f, SpriteEffects.None, 0);
 #else
             //"Enter" button
