@@ -35,10 +35,6 @@ namespace GameStateManagement
         SpriteFont gameFont;
         
 		const float rotationSpeed = 0.3f;
-		/// <summary>
-		/// Used both as the Y offset of the warmup camera in state 0 and as the 30-pixel spacing
-		/// between buoy icons in the HUD.
-		/// </summary>
 		const float moveSpeed = 30f;
 
         //---------------------
@@ -85,8 +81,7 @@ namespace GameStateManagement
         float aditionalCamLookAtZ;
         
         /// <summary>
-        /// Full value of the turbo meter turboCount. It also serves as the 120-frame window in
-        /// which boyds keep updating after the finish.
+        /// Full value of the turbo meter turboCount.
         /// </summary>
         const int maxTurboTime = 120;
         float standardScrollSpeed;
@@ -748,7 +743,7 @@ namespace GameStateManagement
                 if(gameState==0)//---------------------------------gamestate 0
 				{ //place surfer position in the water for raise animation
                     //please note Surfer position is set in levelspecific load
-                    cameraPosition = SurferPosition + new Vector3(20.0f, moveSpeed, 100);
+                    cameraPosition = SurferPosition + new Vector3(20.0f, 30, 100);
                     // State 0 lasts one frame. It places the camera, switches any MediaPlayer
                     // music to the level song, and moves on to state 1.
                     cameraLookAt = SurferPosition + new Vector3(0, 5, 0);
@@ -907,7 +902,7 @@ namespace GameStateManagement
                     // Speed 0 keeps coins in place while their state still updates after the
                     // finish.
                     coins.Update(0.0f, SurferPosition, ref surferState, 1);
-                    if (gameStateCounter < maxTurboTime) // to give boyds chance to get behind you
+                    if (gameStateCounter < 120) // to give boyds chance to get behind you
                     {
                         boyds.update(0.0f, SurferPosition, ref surferState);
                     }
@@ -1455,14 +1450,14 @@ namespace GameStateManagement
 				for(int i=numberTicks;i<15;i++)
 				{
     				spriteBatch.Draw(buoyBlank, buoyHudPos, Color.White);
-					buoyHudPos.X -= moveSpeed;
+					buoyHudPos.X -= 30;
 				}
 				
 				buoyHudPos = new Vector2(580,600);
 				for(int i=0; i<numberTicks; i++)
 				{
 					spriteBatch.Draw(buoyTick, buoyHudPos, Color.White);
-					buoyHudPos.X += moveSpeed;
+					buoyHudPos.X += 30;
 				} 
 				
 				spriteBatch.Draw(scoreBarTex, scoreTexPos, Color.White);
