@@ -332,8 +332,7 @@ namespace GameStateManagement
             {
                 // Only the next unpassed buoy of each colour is checked, and red is tested first;
                 // either one sets surferState to 2.
-                Vector3 view = surferPos - redPosses[nextRedToPass];
-                if ((view).LengthSquared() < colDistSquared)
+                if ((surferPos - redPosses[nextRedToPass]).LengthSquared() < colDistSquared)
                 {
                     surferHitBoyd(ref surferState);
                 }
