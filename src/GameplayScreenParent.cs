@@ -35,10 +35,6 @@ namespace GameStateManagement
         SpriteFont gameFont;
         
 		const float rotationSpeed = 0.3f;
-		/// <summary>
-		/// Used both as the Y offset of the warmup camera in state 0 and as the 30-pixel spacing
-		/// between buoy icons in the HUD.
-		/// </summary>
 		const float moveSpeed = 30f;
 
         //---------------------
@@ -85,8 +81,7 @@ namespace GameStateManagement
         float aditionalCamLookAtZ;
         
         /// <summary>
-        /// Full value of the turbo meter turboCount. It also serves as the 120-frame window in
-        /// which boyds keep updating after the finish.
+        /// Full value of the turbo meter turboCount.
         /// </summary>
         const int maxTurboTime = 120;
         float standardScrollSpeed;
@@ -99,7 +94,7 @@ namespace GameStateManagement
         protected float scrollSpeed;
         float turboModifier;
         float dragModifier;
-        System.Random random = new System.Random();
+        Random random = new Random();
         
         /// <summary>
         /// With the alternator flipping each boosting frame, turbo fills the meter once every two
@@ -337,7 +332,7 @@ namespace GameStateManagement
             cameraPosition = new Vector3(500, -100, -50);
             cameraLookAt = new Vector3();
             camLagX = 0;
-            cameraBearing = 1.5707964f;
+            cameraBearing = MathHelper.PiOver2;
             cameraPitch = 0.0f;
             aditionalCamLookAtZ = 10.0f;
             standardScrollSpeed = 0.7f;
@@ -427,7 +422,7 @@ namespace GameStateManagement
 			boyds.reset();
             coins.reset();
 
-			this.ScreenManager.playerAvatar.StartAnimation(AvatarGenderNeutralAnimationPreset.Wave, true);
+			ScreenManager.playerAvatar.StartAnimation(AvatarGenderNeutralAnimationPreset.Wave, true);
 			
             // A new instance starts the song from the beginning instead of resuming the stopped
             // one.
@@ -492,11 +487,11 @@ namespace GameStateManagement
 			{
 				// Avatar setup is wrapped so that a failure there does not stop the rest of the
 				// level from loading.
-				this.ScreenManager.playerAvatar.StartAnimation(AvatarGenderNeutralAnimationPreset.Wave,false);
+				ScreenManager.playerAvatar.StartAnimation(AvatarGenderNeutralAnimationPreset.Wave,false);
 				// The avatar rides at a fixed offset from the surfer; Update repeats this
 				// placement every active frame.
-				this.ScreenManager.playerAvatar.Position = SurferPosition + playerAvatarOffset;
-				this.ScreenManager.playerAvatar.Update(new GameTime());
+				ScreenManager.playerAvatar.Position = SurferPosition + playerAvatarOffset;
+				ScreenManager.playerAvatar.Update(new GameTime());
 			}
 			catch
 			{
@@ -541,7 +536,7 @@ namespace GameStateManagement
             // AnimationPlayer can be built, so loading stops with an exception.
             SkinningData skinningData = Surfer.Tag as SkinningData;
             if (skinningData == null)
-                throw new System.InvalidOperationException("This model does not contain a SkinningData tag.");
+                throw new InvalidOperationException("This model does not contain a SkinningData tag.");
             SurferAnimationPlayer = new AnimationPlayer(skinningData);			
             // The clip named "Default Take" is started once here and then advanced every active
             // frame in Update.
@@ -748,7 +743,7 @@ namespace GameStateManagement
                 if(gameState==0)//---------------------------------gamestate 0
 				{ //place surfer position in the water for raise animation
                     //please note Surfer position is set in levelspecific load
-                    cameraPosition = SurferPosition + new Vector3(20.0f, moveSpeed, 100);
+                    cameraPosition = SurferPosition + new Vector3(20.0f, 30, 100);
                     // State 0 lasts one frame. It places the camera, switches any MediaPlayer
                     // music to the level song, and moves on to state 1.
                     cameraLookAt = SurferPosition + new Vector3(0, 5, 0);
@@ -802,7 +797,7 @@ namespace GameStateManagement
 						gameState++;
 						gameStateCounter = 0;
 						// Play (state 3) starts with the avatar blending into its celebrate pose.
-						this.ScreenManager.playerAvatar.blendTo(PlayerAvatarPreset.Celebrate);
+						ScreenManager.playerAvatar.blendTo(PlayerAvatarPreset.Celebrate);
 					}
 							
 					windForce = 0.0005f;
@@ -828,9 +823,9 @@ namespace GameStateManagement
                         
                         // The score and stats are submitted once. A true result marks that saved
                         // data needs writing.
-                        if (this.ScreenManager.scores.submitScore(this.levelNumber, score, this.ScreenManager.playerName, boyds.numBoydsPassedTotal, boyds.maxStreak, coins.coinsCollected, this.timesWipedOut, (PlayerIndex)this.ControllingPlayer))
+                        if (ScreenManager.scores.submitScore(levelNumber, score, ScreenManager.playerName, boyds.numBoydsPassedTotal, boyds.maxStreak, coins.coinsCollected, timesWipedOut, (PlayerIndex)ControllingPlayer))
                         { // if this returns true, then there is new scores to load
-                            this.ScreenManager.saveNeeded = true;
+                            ScreenManager.saveNeeded = true;
 
 
                         }
@@ -862,37 +857,37 @@ namespace GameStateManagement
                         { // This was 210, but looking to see if waiting around a bit longer means people check out all the stats - as there was some negative feedback about losing the options in a wipeout
 
 
-                            this.ScreenManager.AddScreen(new EndOfLevelMenu(), ControllingPlayer);
+                            ScreenManager.AddScreen(new EndOfLevelMenu(), ControllingPlayer);
 
                             // Check to see if the player has completed the challenge levels - and so should unlock a challenge level
-                            if (this.ScreenManager.challengeWinConditions.conditionsSet)
+                            if (ScreenManager.challengeWinConditions.conditionsSet)
                             {
 
                                 // Reaching the check with challenge conditions set marks a save as
                                 // needed, whatever the result.
-                                this.ScreenManager.saveNeeded = true; // as the player has met the conditions for completing the level successfully
+                                ScreenManager.saveNeeded = true; // as the player has met the conditions for completing the level successfully
 
                                 // The whole screen is passed to the victory check, which can read
                                 // the public score, timesWipedOut, boyds and coins.
-                                if (this.ScreenManager.challengeWinConditions.CheckVictoryConditions(this))
+                                if (ScreenManager.challengeWinConditions.CheckVictoryConditions(this))
                                 { // user has won a challenge!
-                                    this.ScreenManager.scores.setChallengeCompleted(this.ScreenManager.playerName, this.ScreenManager.challengeWinConditions.challengeNumber);
+                                    ScreenManager.scores.setChallengeCompleted(ScreenManager.playerName, ScreenManager.challengeWinConditions.challengeNumber);
                                     // Challenge number 12 gets its own message; every other
                                     // cleared challenge gets the same one.
-                                    if (this.ScreenManager.challengeWinConditions.challengeNumber == 12)
+                                    if (ScreenManager.challengeWinConditions.challengeNumber == 12)
                                     {
-                                        this.ScreenManager.AddScreen(new MessageBoxScreen("All Challenge Clear!" + "\n" +
+                                        ScreenManager.AddScreen(new MessageBoxScreen("All Challenge Clear!" + "\n" +
                                             "Dude, you like just won The Cup!", false), ControllingPlayer);
                                     }
                                     else
                                     {
-                                        this.ScreenManager.AddScreen(new MessageBoxScreen("Challenge Clear - sweet!" + "\n" +
+                                        ScreenManager.AddScreen(new MessageBoxScreen("Challenge Clear - sweet!" + "\n" +
                                             "But can you beat the next one?", false), ControllingPlayer);
                                     }
                                 }
                                 else
                                 {
-                                    this.ScreenManager.AddScreen(new MessageBoxScreen("Dude, just missed out this time" + "\n" +
+                                    ScreenManager.AddScreen(new MessageBoxScreen("Dude, just missed out this time" + "\n" +
                                         "Try again...", false), ControllingPlayer);
                                 }
 
@@ -907,7 +902,7 @@ namespace GameStateManagement
                     // Speed 0 keeps coins in place while their state still updates after the
                     // finish.
                     coins.Update(0.0f, SurferPosition, ref surferState, 1);
-                    if (gameStateCounter < maxTurboTime) // to give boyds chance to get behind you
+                    if (gameStateCounter < 120) // to give boyds chance to get behind you
                     {
                         boyds.update(0.0f, SurferPosition, ref surferState);
                     }
@@ -1176,11 +1171,11 @@ namespace GameStateManagement
                         // at π.
                         if (state2counter < 20)
                         {
-                            surferRoll = (((float)state2counter) * 3.141592654f) / 20;
+                            surferRoll = (state2counter * MathHelper.Pi) / 20;
                         }
                         else
                         {
-                            surferRoll = 3.141592654f;
+                            surferRoll = MathHelper.Pi;
                         }
                     }
 				}
@@ -1194,8 +1189,8 @@ namespace GameStateManagement
                 // at the same offset used in LoadContent.
                 try
                 {
-                    this.ScreenManager.playerAvatar.Update(gameTime);
-                    this.ScreenManager.playerAvatar.Position = SurferPosition + playerAvatarOffset;
+                    ScreenManager.playerAvatar.Update(gameTime);
+                    ScreenManager.playerAvatar.Position = SurferPosition + playerAvatarOffset;
                 }
                 catch
                 {
@@ -1233,14 +1228,14 @@ namespace GameStateManagement
    				
             // waveRot1 is kept within 0..2π.
             waveRot1 += 0.01f;
-            if (waveRot1 > 6.2831855f)
+            if (waveRot1 > MathHelper.TwoPi)
             {
-                waveRot1 -= 6.2831855f;
+                waveRot1 -= MathHelper.TwoPi;
             }
             waveRot2 -= 0.015f;
             if (waveRot1 < 0)
             {
-                waveRot1 += 6.2831855f;
+                waveRot1 += MathHelper.TwoPi;
             }
             
 
@@ -1455,14 +1450,14 @@ namespace GameStateManagement
 				for(int i=numberTicks;i<15;i++)
 				{
     				spriteBatch.Draw(buoyBlank, buoyHudPos, Color.White);
-					buoyHudPos.X -= moveSpeed;
+					buoyHudPos.X -= 30;
 				}
 				
 				buoyHudPos = new Vector2(580,600);
 				for(int i=0; i<numberTicks; i++)
 				{
 					spriteBatch.Draw(buoyTick, buoyHudPos, Color.White);
-					buoyHudPos.X += moveSpeed;
+					buoyHudPos.X += 30;
 				} 
 				
 				spriteBatch.Draw(scoreBarTex, scoreTexPos, Color.White);
@@ -1495,7 +1490,7 @@ namespace GameStateManagement
 				turboBarFillColour.B = turboBarBorderColour.B;
 				
 				// Fill width in pixels equals turboCount, from 0 to 120.
-				Rectangle turboBarToDraw = new Rectangle(turboBar.X, turboBar.Y, (int)turboCount, turboBar.Height);	
+				Rectangle turboBarToDraw = new Rectangle(turboBar.X, turboBar.Y, turboCount, turboBar.Height);	
 
                 spriteBatch.Draw(blank, turboBarToDraw, turboBarFillColour);
                 spriteBatch.Draw(boostBarTex, turboBarTexPos, Color.White);
@@ -1643,9 +1638,9 @@ namespace GameStateManagement
 			drawPart(beach,finishLinePos,0,viewToUse);
 			
             // Both object sets share the transforms scratch array with drawPart.
-            boyds.Draw(viewToUse, this.projectionMatrix, transforms);
+            boyds.Draw(viewToUse, projectionMatrix, transforms);
                     
-            coins.Draw(viewToUse, this.projectionMatrix, transforms);
+            coins.Draw(viewToUse, projectionMatrix, transforms);
 
             // Level models draw after the shared objects and before the surfer.
             LevelSpecificDrawScene(viewToUse);
@@ -1687,7 +1682,7 @@ namespace GameStateManagement
                     // Update.
                     effect.Parameters["Bones"].SetValue(bones);
                     effect.Parameters["View"].SetValue(view);
-                    effect.Parameters["Projection"].SetValue(this.projectionMatrix);
+                    effect.Parameters["Projection"].SetValue(projectionMatrix);
 
                 }
                 mesh.Draw();
@@ -1701,18 +1696,18 @@ namespace GameStateManagement
             {                             
                 if (initialAvatarRot < 4.712389f)
                 {                    
-                    this.ScreenManager.playerAvatar.Draw(viewToUse, this.projectionMatrix, surferRoll, -initialAvatarRot);
+                    ScreenManager.playerAvatar.Draw(viewToUse, projectionMatrix, surferRoll, -initialAvatarRot);
                 }
                 else
                 {
-                    this.ScreenManager.playerAvatar.Draw(viewToUse, this.projectionMatrix, surferRoll, MathHelper.PiOver2);
+                    ScreenManager.playerAvatar.Draw(viewToUse, projectionMatrix, surferRoll, MathHelper.PiOver2);
                 }
             }
             else
             {            
                 //draw avatar
                 
-            	this.ScreenManager.playerAvatar.Draw(viewToUse, this.projectionMatrix, surferRoll, -(avgStickLX / 2) + MathHelper.PiOver2);
+            	ScreenManager.playerAvatar.Draw(viewToUse, projectionMatrix, surferRoll, -(avgStickLX / 2) + MathHelper.PiOver2);
             }
 
         }

@@ -7,7 +7,6 @@
  * here rebuilds a height-map grid from its stored values.
  */
 using System;
-using GameStateManagement;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -29,7 +28,7 @@ namespace GameStateManagement
         /// </summary>
         Vector3 AvatarOffset = new Vector3(-10f, 5f, 15f);
 
-        System.Random random = new System.Random();
+        Random random = new Random();
 
         public Model sails;
 
@@ -51,7 +50,7 @@ namespace GameStateManagement
                     AvatarGenderNeutralAnimationPreset preset = AvatarGenderNeutralAnimationPreset.Celebrate;
                     // Steps 0 to 18 presets past Celebrate, because Next's upper bound is
                     // exclusive.
-                    preset = (AvatarGenderNeutralAnimationPreset)((int)preset + random.Next(0, 19));
+                    preset += random.Next(0, 19);
                     // Start an animation.
                     passengers[i].StartAnimation(preset, true);
                 }
