@@ -8,7 +8,6 @@
  */
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using Joystick = Microsoft.Xna.Framework.Input.GamePad;
 
 namespace GameStateManagement
 {
@@ -135,7 +134,7 @@ namespace GameStateManagement
 
                 // Keyboard.GetState with a PlayerIndex reads that player's own keyboard.
                 CurrentKeyboardStates[i] = Keyboard.GetState((PlayerIndex)i);
-                CurrentGamePadStates[i] = Joystick.GetState((PlayerIndex)i);
+                CurrentGamePadStates[i] = GamePad.GetState((PlayerIndex)i);
 
                 if (CurrentGamePadStates[i].IsConnected)
                     GamePadWasConnected[i] = true;
