@@ -126,7 +126,7 @@ namespace GameStateManagement
             // Last must be copied before the new state is read, or current and last would match
             // and no press would ever be new. Before the first call both arrays hold defaults with
             // nothing pressed.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < MaxInputs; i++)
             {
 
                 LastKeyboardStates[i] = CurrentKeyboardStates[i];
