@@ -29,7 +29,7 @@ namespace GameStateManagement
             public DisplayAwardsScreen(AwardComponent a)
             {
                 awardComponent = a;
-                TimeSinceStart = System.Environment.TickCount;
+                TimeSinceStart = Environment.TickCount;
                 this.IsPopup = true;
             }
             public override void LoadContent()
@@ -74,7 +74,7 @@ namespace GameStateManagement
                         if (YOffset < -((awardComponent.AwardList.Count - 8) * Height))
                             YOffset = -((awardComponent.AwardList.Count - 8) * Height);
 
-                        if (System.Environment.TickCount > TimeSinceStart + 500)
+                        if (Environment.TickCount > TimeSinceStart + 500)
                             if (gamepad.IsButtonDown(Buttons.A) || gamepad.IsButtonDown(Buttons.B) || gamepad.IsButtonDown(Buttons.Back))
                             {
                                 foreach (GameScreen gs in this.ScreenManager.GetScreens())

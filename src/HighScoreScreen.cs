@@ -113,7 +113,7 @@ namespace GameStateManagement
 			toShow = new Highscore[ScoreList_Limit];
 			HighscoreComponent.Global.GetHighscores(toShow, curFILTER);
 
-			TimeSinceStart = System.Environment.TickCount;
+			TimeSinceStart = Environment.TickCount;
 
 			ShowAll = true;
 
@@ -140,7 +140,7 @@ namespace GameStateManagement
 			toShow = new Highscore[ScoreList_Limit];
 			HighscoreComponent.Global.GetHighscores(toShow, curFILTER);
 
-			TimeSinceStart = System.Environment.TickCount;
+			TimeSinceStart = Environment.TickCount;
 
 			ShowAll = true;
 
@@ -164,7 +164,7 @@ namespace GameStateManagement
 			toShow = new Highscore[ScoreList_Limit];
 			HighscoreComponent.Global.GetHighscores(toShow, curFILTER);
 
-			TimeSinceStart = System.Environment.TickCount;
+			TimeSinceStart = Environment.TickCount;
 
 			highlightLastScore = true;
 			lastScoreTime = when;
@@ -526,7 +526,7 @@ namespace GameStateManagement
 	
 					}
 
-					int currentTime = System.Environment.TickCount;
+					int currentTime = Environment.TickCount;
 
 					if (gpState.ThumbSticks.Left.Y > ThumbstickSensitivity)
 					{
@@ -608,7 +608,7 @@ namespace GameStateManagement
 						}
 					}
 
-					if (System.Environment.TickCount > TimeSinceStart + 500)
+					if (Environment.TickCount > TimeSinceStart + 500)
 					{
 						if (gpState.IsButtonDown(Buttons.B) || 
 							gpState.IsButtonDown(Buttons.Back) ||

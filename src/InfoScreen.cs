@@ -106,7 +106,7 @@ namespace GameStateManagement
             }
         }
 
-        public override void HandleInput(GameStateManagement.InputState input)
+        public override void HandleInput(InputState input)
         {
             // Only the null check; dismissal is handled by polling in Update.
             if (input == null)

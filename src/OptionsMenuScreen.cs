@@ -129,17 +129,17 @@ namespace GameStateManagement
             ScreenManager.buttonComponent.AddPrompt("b", "Back", new Vector2(40, 40), ScreenManager.Font, ButtonPromptsComponent.ButtonPromptPosition.TopRight);
 
             // Read the stored options into the current selections.
-            GameStateManagement.ScreenManager.LoadOptions();
-            currentCameraModes = GameStateManagement.ScreenManager.Options[0];
-            currentRumbleMode = GameStateManagement.ScreenManager.Options[1];
-            currentTrumpetMode = GameStateManagement.ScreenManager.Options[2];
-            currentTutorialMode = GameStateManagement.ScreenManager.Options[3];
-            currentCameraTypeMode = GameStateManagement.ScreenManager.Options[4];
-            currentHUDmode = GameStateManagement.ScreenManager.Options[10];
-            currentScoreMode = GameStateManagement.ScreenManager.Options[11];
-            currentBulletMode = GameStateManagement.ScreenManager.Options[13];
-            currentPowerupNotice = GameStateManagement.ScreenManager.Options[14];
-            currentMinimapMode = GameStateManagement.ScreenManager.Options[15];
+            ScreenManager.LoadOptions();
+            currentCameraModes = ScreenManager.Options[0];
+            currentRumbleMode = ScreenManager.Options[1];
+            currentTrumpetMode = ScreenManager.Options[2];
+            currentTutorialMode = ScreenManager.Options[3];
+            currentCameraTypeMode = ScreenManager.Options[4];
+            currentHUDmode = ScreenManager.Options[10];
+            currentScoreMode = ScreenManager.Options[11];
+            currentBulletMode = ScreenManager.Options[13];
+            currentPowerupNotice = ScreenManager.Options[14];
+            currentMinimapMode = ScreenManager.Options[15];
 
             ScreenManager.SyncComponentList();
             ScreenManager.ParticleSystem_SetAutoDraw(false);
@@ -151,7 +151,7 @@ namespace GameStateManagement
         {
             base.UnloadContent();
 
-            GameStateManagement.ScreenManager.SaveOptions();
+            ScreenManager.SaveOptions();
             ScreenManager.ParticleSystem_SetAutoDraw(true);
             ScreenManager.buttonComponent.ReleasePrompts();
 
@@ -220,17 +220,17 @@ namespace GameStateManagement
             PowerupNoticeMenuEntry.Text = "Powerup Glow: " + PowerupNotices[currentPowerupNotice];
             MinimapModeMenuEntry.Text = "Minimap: " + MinimapModes[currentMinimapMode];
 
-            GameStateManagement.ScreenManager.Options[0] = currentCameraModes;
-            GameStateManagement.ScreenManager.Options[1] = currentRumbleMode;
-            GameStateManagement.ScreenManager.Options[2] = currentTrumpetMode;
-            GameStateManagement.ScreenManager.Options[3] = currentTutorialMode;
-            GameStateManagement.ScreenManager.Options[4] = currentCameraTypeMode;
-            GameStateManagement.ScreenManager.Options[10] = currentHUDmode;
-            GameStateManagement.ScreenManager.Options[11] = currentScoreMode;
-            GameStateManagement.ScreenManager.Options[12] = (int)(BackgroundMusicComponent.MaxVolume * 100f);
-            GameStateManagement.ScreenManager.Options[13] = currentBulletMode;
-            GameStateManagement.ScreenManager.Options[14] = currentPowerupNotice;
-            GameStateManagement.ScreenManager.Options[15] = currentMinimapMode;
+            ScreenManager.Options[0] = currentCameraModes;
+            ScreenManager.Options[1] = currentRumbleMode;
+            ScreenManager.Options[2] = currentTrumpetMode;
+            ScreenManager.Options[3] = currentTutorialMode;
+            ScreenManager.Options[4] = currentCameraTypeMode;
+            ScreenManager.Options[10] = currentHUDmode;
+            ScreenManager.Options[11] = currentScoreMode;
+            ScreenManager.Options[12] = (int)(BackgroundMusicComponent.MaxVolume * 100f);
+            ScreenManager.Options[13] = currentBulletMode;
+            ScreenManager.Options[14] = currentPowerupNotice;
+            ScreenManager.Options[15] = currentMinimapMode;
         }
 
         void MinimapMenuEntrySelected(object sender, EventArgs e)

@@ -20,7 +20,7 @@ namespace GameStateManagement
         bool needToSignIn;
         PlayerIndex? curControllingPlayer = null;
 
-        public TellAFriendComponent(Microsoft.Xna.Framework.Game g)
+        public TellAFriendComponent(Game g)
             : base(g)
         {
             // Registering in the constructor means TellAFriend.BeginPrompt works only after this
