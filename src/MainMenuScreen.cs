@@ -325,7 +325,7 @@ namespace GameStateManagement
             }
             else
             {
-                MessageBoxScreen confirmBuyMessageBox = new MessageBoxScreen("Awardments are not available in the Trial!" + MainMenuScreen.UPSELL + "\nA button = Buy Game!\nB button = cancel", false);
+                MessageBoxScreen confirmBuyMessageBox = new MessageBoxScreen("Awardments are not available in the Trial!" + UPSELL + "\nA button = Buy Game!\nB button = cancel", false);
                 confirmBuyMessageBox.Accepted += BuyMeMenuEntrySelected;
                 ScreenManager.AddScreen(confirmBuyMessageBox);
             }
@@ -339,7 +339,7 @@ namespace GameStateManagement
             }
             else
             {
-                MessageBoxScreen confirmBuyMessageBox = new MessageBoxScreen("Multiplayer is not available in the Trial!" + MainMenuScreen.UPSELL + "\nA button = Buy Game!\nB button = cancel", false);
+                MessageBoxScreen confirmBuyMessageBox = new MessageBoxScreen("Multiplayer is not available in the Trial!" + UPSELL + "\nA button = Buy Game!\nB button = cancel", false);
                 confirmBuyMessageBox.Accepted += BuyMeMenuEntrySelected;
                 ScreenManager.AddScreen(confirmBuyMessageBox);
             }
@@ -397,7 +397,7 @@ namespace GameStateManagement
             }
             else
             {
-                MessageBoxScreen confirmBuyMessageBox = new MessageBoxScreen("Highscores are not available in the Trial!" + MainMenuScreen.UPSELL + "\nA button = Buy Game!\nB button = cancel", false);
+                MessageBoxScreen confirmBuyMessageBox = new MessageBoxScreen("Highscores are not available in the Trial!" + UPSELL + "\nA button = Buy Game!\nB button = cancel", false);
                 confirmBuyMessageBox.Accepted += BuyMeMenuEntrySelected;
                 ScreenManager.AddScreen(confirmBuyMessageBox);
             }
@@ -509,7 +509,7 @@ namespace GameStateManagement
         {
             if (Guide.IsTrialMode)
             {
-                MessageBoxScreen confirmBuyMessageBox = new MessageBoxScreen("Would you like to buy this game?" + MainMenuScreen.UPSELL + "\nA button = Buy Game!\nB button = exit", false);
+                MessageBoxScreen confirmBuyMessageBox = new MessageBoxScreen("Would you like to buy this game?" + UPSELL + "\nA button = Buy Game!\nB button = exit", false);
                 confirmBuyMessageBox.Accepted += BuyMeMenuEntrySelected;
                 confirmBuyMessageBox.Cancelled += AreYouSure;
                 ScreenManager.AddScreen(confirmBuyMessageBox);
