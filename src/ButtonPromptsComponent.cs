@@ -268,11 +268,11 @@ namespace GameStateManagement
                     {
                         case ButtonPromptPosition.TopLeft:
                             left++;
-                            pos.X = (float)titleSafeArea.X;
+                            pos.X = titleSafeArea.X;
                             // Top-left prompts stack downward from the safe area's top: with
                             // 32-pixel prompts, the first sits at the safe Y and the second 32
                             // pixels lower.
-                            pos.Y = (float)(titleSafeArea.Y + (left * HEIGHT));
+                            pos.Y = titleSafeArea.Y + (left * HEIGHT);
                             break;
 
                         case ButtonPromptPosition.TopRight:
@@ -280,13 +280,13 @@ namespace GameStateManagement
                             // All top-right prompts share one left edge: the safe rectangle's
                             // right edge minus the widest top-right icon-plus-text width, so the
                             // longest label ends at that edge.
-                            pos.X = (float)((this.safeRect.X + this.safeRect.Width) - this.GetMaxTR());
-                            pos.Y = (float)(titleSafeArea.Y + (right * HEIGHT));
+                            pos.X = (this.safeRect.X + this.safeRect.Width) - this.GetMaxTR();
+                            pos.Y = titleSafeArea.Y + (right * HEIGHT);
                             break;
 
                         case ButtonPromptPosition.BottomLeft:
                             bleft++;
-                            pos.X = (float)titleSafeArea.X;
+                            pos.X = titleSafeArea.X;
                             // Bottom-left prompts fill a block that ends at the safe area's
                             // bottom. With three 32-pixel prompts and a bottom of 680, the block
                             // starts at 680 - 96 = 584, and the prompts land at 584, 616 and 648.
@@ -298,7 +298,7 @@ namespace GameStateManagement
                             // Same right alignment as top-right, measured against the widest
                             // bottom-right prompt, with the same bottom-anchored stacking as
                             // bottom-left.
-                            pos.X = (float)((this.safeRect.X + this.safeRect.Width) - this.GetMaxBR());
+                            pos.X = (this.safeRect.X + this.safeRect.Width) - this.GetMaxBR();
                             pos.Y = ((titleSafeArea.Y + titleSafeArea.Height) - (this.TotalBRs() * HEIGHT)) + (bright * HEIGHT);
                             break;
 

@@ -167,7 +167,7 @@ namespace GameStateManagement
                 AddLine("Press the left stick in at the main menu to use the game as a screensaver!");
             }
 
-            TimeSinceStart = (int)Environment.TickCount;
+            TimeSinceStart = Environment.TickCount;
 
         }
 

@@ -703,7 +703,7 @@ namespace GameStateManagement
         {
             float tempAlpha = TransitionAlpha / (float)255;
             float a = tempAlpha;
-            if (a > (float)(maxAlpha))
+            if (a > maxAlpha)
             {
                 a = maxAlpha;
             }

@@ -115,7 +115,7 @@ namespace GameStateManagement
             yPos = ypos;
             for (int i = 0; i < images.Length; i++)
             {
-                int x = (int)((float)(i * (focusedSize.X + focusedSize.X * 0.1f)));
+                int x = (int)(i * (focusedSize.X + focusedSize.X * 0.1f));
                 SlidingImage img = new SlidingImage(images[i], new Vector2(x, yPos));
 
                 slidingImages.Add(img);

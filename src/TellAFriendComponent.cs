@@ -66,7 +66,7 @@ namespace GameStateManagement
                 }
                 else
                 {
-                    Guide.ShowComposeMessage(idx3, CannedMsg, (IEnumerable<Gamer>)null);
+                    Guide.ShowComposeMessage(idx3, CannedMsg, null);
                     showFriendPrompt = false;
                 }
             }

@@ -215,8 +215,8 @@ namespace GameStateManagement
             // width, then moves right by bar width times volume. For example, a 400-pixel bar at
             // volume 0.25 moves it 100 pixels in. It is drawn at 0.85 scale from a top-left
             // origin.
-            ScreenManager.SpriteBatch.Draw(vSwitch, new Vector2((float)(screenCenter.X - volumeBar.Width / 2 - vSwitch.Width / 2 + (volumeBar.Width * curVolume)),
-                (float)(screenCenter.Y - volumeBar.Height / 2)), null, new Color(Color.White, GetAlpha(1)), 0.0f,
+            ScreenManager.SpriteBatch.Draw(vSwitch, new Vector2(screenCenter.X - volumeBar.Width / 2 - vSwitch.Width / 2 + (volumeBar.Width * curVolume),
+                screenCenter.Y - volumeBar.Height / 2), null, new Color(Color.White, GetAlpha(1)), 0.0f,
                 new Vector2(0, 0), .85f, SpriteEffects.None, 0f);
 
             ScreenManager.SpriteBatch.End();
