@@ -30,21 +30,21 @@ namespace GameStateManagement
             {
                 awardComponent = a;
                 TimeSinceStart = Environment.TickCount;
-                this.IsPopup = true;
+                IsPopup = true;
             }
             public override void LoadContent()
             {
                 base.LoadContent();
-                safeRect = this.ScreenManager.GraphicsDevice.Viewport.TitleSafeArea;
+                safeRect = ScreenManager.GraphicsDevice.Viewport.TitleSafeArea;
 
                 Height = awardComponent.awardImg_P1.Height + 10;
-                this.ScreenManager.buttonComponent.AddPrompt("leftthumbstick", "Move", new Vector2(40, 40), this.ScreenManager.Font, ButtonPromptsComponent.ButtonPromptPosition.BottomRight);
-                this.ScreenManager.buttonComponent.AddPrompt("a", "Continue", new Vector2(40, 40), this.ScreenManager.Font, ButtonPromptsComponent.ButtonPromptPosition.BottomRight);
+                ScreenManager.buttonComponent.AddPrompt("leftthumbstick", "Move", new Vector2(40, 40), ScreenManager.Font, ButtonPromptsComponent.ButtonPromptPosition.BottomRight);
+                ScreenManager.buttonComponent.AddPrompt("a", "Continue", new Vector2(40, 40), ScreenManager.Font, ButtonPromptsComponent.ButtonPromptPosition.BottomRight);
             }
             public override void UnloadContent()
             {
                 base.UnloadContent();
-                this.ScreenManager.buttonComponent.ReleasePrompts();
+                ScreenManager.buttonComponent.ReleasePrompts();
             }
             public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
             {
@@ -77,7 +77,7 @@ namespace GameStateManagement
                         if (Environment.TickCount > TimeSinceStart + 500)
                             if (gamepad.IsButtonDown(Buttons.A) || gamepad.IsButtonDown(Buttons.B) || gamepad.IsButtonDown(Buttons.Back))
                             {
-                                foreach (GameScreen gs in this.ScreenManager.GetScreens())
+                                foreach (GameScreen gs in ScreenManager.GetScreens())
                                 {
                                     gs.MainMenuALPHA = 1f;
                                 }
@@ -91,7 +91,7 @@ namespace GameStateManagement
             {
                 base.Draw(gameTime);
 
-                SpriteBatch sb = this.ScreenManager.SpriteBatch;
+                SpriteBatch sb = ScreenManager.SpriteBatch;
                 sb.Begin();
                 int i = 0;
 

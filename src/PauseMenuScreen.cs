@@ -278,7 +278,7 @@ namespace GameStateManagement
         {
             if (Accepted != null)
                 Accepted(sender, e);
-            this.ExitScreen();
+            ExitScreen();
         }
 
         void optionsMenuEntrySelected(object sender, EventArgs e)

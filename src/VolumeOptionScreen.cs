@@ -181,7 +181,7 @@ namespace GameStateManagement
             Rectangle vp;
             // TitleSafeArea keeps the 600 by 300 box inside the part of the screen a TV is
             // expected to show; the box is then centred on this area's middle.
-            vp = this.ScreenManager.GraphicsDevice.Viewport.TitleSafeArea;
+            vp = ScreenManager.GraphicsDevice.Viewport.TitleSafeArea;
 
             //get the center of the box in which we're drawing the "secondary" screen
             Point screenCenter = new Point(vp.X + vp.Width / 2, vp.Y + vp.Height / 2);
