@@ -48,10 +48,10 @@ namespace GameStateManagement
         {
             if (idx.HasValue)
             {
-                PlayerIndex idx3 = idx.Value;
+                PlayerIndex player = idx.Value;
                 // With nobody signed in on the asking pad, the prompt stays pending and a sign-in
                 // screen (one pane, online profiles only) is shown now or queued for Update.
-                if (Gamer.SignedInGamers[idx3] == null)
+                if (Gamer.SignedInGamers[player] == null)
                 {
                     showFriendPrompt = true;
                     if (!Guide.IsVisible)
@@ -66,7 +66,7 @@ namespace GameStateManagement
                 }
                 else
                 {
-                    Guide.ShowComposeMessage(idx3, CannedMsg, null);
+                    Guide.ShowComposeMessage(player, CannedMsg, null);
                     showFriendPrompt = false;
                 }
             }
