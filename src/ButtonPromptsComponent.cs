@@ -262,7 +262,7 @@ namespace GameStateManagement
                         }
                     }
                     Rectangle titleSafeArea =screenManager.GraphicsDevice.Viewport.TitleSafeArea;
-                    HEIGHT = ((int)button.size.Y);
+                    HEIGHT = (int)button.size.Y;
                     Vector2 pos = Vector2.Zero;
                     switch (button.position)
                     {
@@ -313,7 +313,7 @@ namespace GameStateManagement
                     button.texture = this.GetTextureFromChar(button.kind);
                     // Drawing is skipped before content loads or without a SpriteBatch, but alpha
                     // changes and removal still run.
-                    if ((this.ContentHasLoaded && (this.spriteBatch != null)))
+                    if (this.ContentHasLoaded && this.spriteBatch != null)
                     {
                         // Each prompt gets its own Begin/End pair.
                         this.spriteBatch.Begin();
@@ -358,7 +358,7 @@ namespace GameStateManagement
                 }
             }
             list.Sort();
-            return list.Last<int>();
+            return list.Last();
         }
 
         /// <summary>
@@ -377,7 +377,7 @@ namespace GameStateManagement
                 }
             }
             list.Sort();
-            return list.Last<int>();
+            return list.Last();
         }
 
         private Texture2D GetTextureFromChar(int kind)
