@@ -8,7 +8,6 @@
  */
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using Joystick = Microsoft.Xna.Framework.Input.GamePad;
 
 namespace GameStateManagement
 {
@@ -127,7 +126,7 @@ namespace GameStateManagement
             // Last must be copied before the new state is read, or current and last would match
             // and no press would ever be new. Before the first call both arrays hold defaults with
             // nothing pressed.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < MaxInputs; i++)
             {
 
                 LastKeyboardStates[i] = CurrentKeyboardStates[i];
@@ -135,7 +134,7 @@ namespace GameStateManagement
 
                 // Keyboard.GetState with a PlayerIndex reads that player's own keyboard.
                 CurrentKeyboardStates[i] = Keyboard.GetState((PlayerIndex)i);
-                CurrentGamePadStates[i] = Joystick.GetState((PlayerIndex)i);
+                CurrentGamePadStates[i] = GamePad.GetState((PlayerIndex)i);
 
                 if (CurrentGamePadStates[i].IsConnected)
                     GamePadWasConnected[i] = true;
