@@ -619,7 +619,7 @@ namespace GameStateManagement
             renderState.AlphaFunction = CompareFunction.Always;
             renderState.AlphaSourceBlend = Blend.One;
             renderState.AlphaTestEnable = false;
-            renderState.BlendFactor = Microsoft.Xna.Framework.Graphics.Color.White;
+            renderState.BlendFactor = Color.White;
             renderState.BlendFunction = BlendFunction.Add;
             renderState.ColorWriteChannels = ColorWriteChannels.None;
             renderState.ColorWriteChannels1 = ColorWriteChannels.None;
@@ -663,7 +663,7 @@ namespace GameStateManagement
             renderState.AlphaFunction = CompareFunction.Always;
             renderState.AlphaSourceBlend = Blend.One;
             renderState.AlphaTestEnable = false;
-            renderState.BlendFactor = Microsoft.Xna.Framework.Graphics.Color.White;
+            renderState.BlendFactor = Color.White;
             renderState.BlendFunction = BlendFunction.Add;
             renderState.ColorWriteChannels = ColorWriteChannels.All;
             renderState.ColorWriteChannels1 = ColorWriteChannels.All;

@@ -1,16 +1,20 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+
 namespace GameStateManagement
 {
     internal partial class GameplayScreen : GameScreen
     {
-        void CreateTankTreadSprite(Microsoft.Xna.Framework.Vector3 position)
+        void CreateTankTreadSprite(Vector3 position)
         {
-            GameplayScreen.TankTreadSprite tankTreadSprite = new GameplayScreen.TankTreadSprite(this.ScreenManager, cameraViewMatrix, cameraProjectionMatrix, position, TankTreadTexture, Microsoft.Xna.Framework.Vector3.Up, 0.99f, Microsoft.Xna.Framework.Vector3.Forward, 1f, 1f, 5f, Millisecs);
-            tankTreadSprite.sprite.Move(new Microsoft.Xna.Framework.Vector3(0, 0.5f, 0));
+            TankTreadSprite tankTreadSprite = new TankTreadSprite(this.ScreenManager, cameraViewMatrix, cameraProjectionMatrix, position, TankTreadTexture, Vector3.Up, 0.99f, Vector3.Forward, 1f, 1f, 5f, Millisecs);
+            tankTreadSprite.sprite.Move(new Vector3(0, 0.5f, 0));
             TankTreadSprites.Add(tankTreadSprite);
         }
         void UpdateTankTreadSprites()
         {
-            foreach (GameplayScreen.TankTreadSprite tankTreadSprite in TankTreadSprites)
+            foreach (TankTreadSprite tankTreadSprite in TankTreadSprites)
             {
                 if (tankTreadSprite != null)
                 {
@@ -36,60 +40,60 @@ namespace GameStateManagement
         void DrawTankTreadSprites()
         {
             this.ScreenManager.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-            foreach (GameplayScreen.TankTreadSprite tankTreadSprite in TankTreadSprites)
+            foreach (TankTreadSprite tankTreadSprite in TankTreadSprites)
             {
                 tankTreadSprite.sprite.Draw();
             }
             this.ScreenManager.GraphicsDevice.RenderState.AlphaBlendEnable = false;
         }
-        void DrawModel(Microsoft.Xna.Framework.Graphics.Model model, Microsoft.Xna.Framework.Matrix rotation, Microsoft.Xna.Framework.Vector3 scale, Microsoft.Xna.Framework.Vector3 pos, Microsoft.Xna.Framework.Vector3 color)
+        void DrawModel(Model model, Matrix rotation, Vector3 scale, Vector3 pos, Vector3 color)
         {
-            foreach (Microsoft.Xna.Framework.Graphics.ModelMesh modelMesh in model.Meshes)
+            foreach (ModelMesh modelMesh in model.Meshes)
             {
-                foreach (Microsoft.Xna.Framework.Graphics.Effect effect in modelMesh.Effects)
+                foreach (Effect effect in modelMesh.Effects)
                 {
-                    Microsoft.Xna.Framework.Graphics.BasicEffect basicEffect = (Microsoft.Xna.Framework.Graphics.BasicEffect)effect;
+                    BasicEffect basicEffect = (BasicEffect)effect;
                     basicEffect.PreferPerPixelLighting = true;
                     basicEffect.DiffuseColor = color;
-                    basicEffect.World = rotation * Microsoft.Xna.Framework.Matrix.CreateScale(scale) * Microsoft.Xna.Framework.Matrix.CreateTranslation(pos);
+                    basicEffect.World = rotation * Matrix.CreateScale(scale) * Matrix.CreateTranslation(pos);
                     basicEffect.Projection = cameraProjectionMatrix;
                     basicEffect.View = cameraViewMatrix;
                 }
                 modelMesh.Draw();
             }
         }
-        void DrawModel(Microsoft.Xna.Framework.Graphics.Model model, Microsoft.Xna.Framework.Matrix rotation, Microsoft.Xna.Framework.Vector3 scale, Microsoft.Xna.Framework.Vector3 pos, Microsoft.Xna.Framework.Vector3 color, float alpha)
+        void DrawModel(Model model, Matrix rotation, Vector3 scale, Vector3 pos, Vector3 color, float alpha)
         {
-            foreach (Microsoft.Xna.Framework.Graphics.ModelMesh modelMesh in model.Meshes)
+            foreach (ModelMesh modelMesh in model.Meshes)
             {
-                foreach (Microsoft.Xna.Framework.Graphics.Effect effect in modelMesh.Effects)
+                foreach (Effect effect in modelMesh.Effects)
                 {
-                    Microsoft.Xna.Framework.Graphics.BasicEffect basicEffect = (Microsoft.Xna.Framework.Graphics.BasicEffect)effect;
+                    BasicEffect basicEffect = (BasicEffect)effect;
                     basicEffect.EnableDefaultLighting();
                     basicEffect.PreferPerPixelLighting = true;
                     basicEffect.DiffuseColor = color;
                     basicEffect.EmissiveColor = color;
                     basicEffect.Alpha = alpha;
-                    basicEffect.World = rotation * Microsoft.Xna.Framework.Matrix.CreateScale(scale) * Microsoft.Xna.Framework.Matrix.CreateTranslation(pos);
+                    basicEffect.World = rotation * Matrix.CreateScale(scale) * Matrix.CreateTranslation(pos);
                     basicEffect.Projection = cameraProjectionMatrix;
                     basicEffect.View = cameraViewMatrix;
                 }
                 modelMesh.Draw();
             }
         }
-        void DrawSkybox(Microsoft.Xna.Framework.Graphics.Model model, Microsoft.Xna.Framework.Matrix rotation, Microsoft.Xna.Framework.Vector3 scale, Microsoft.Xna.Framework.Vector3 pos, Microsoft.Xna.Framework.Vector3 color)
+        void DrawSkybox(Model model, Matrix rotation, Vector3 scale, Vector3 pos, Vector3 color)
         {
-            foreach (Microsoft.Xna.Framework.Graphics.ModelMesh modelMesh in model.Meshes)
+            foreach (ModelMesh modelMesh in model.Meshes)
             {
-                foreach (Microsoft.Xna.Framework.Graphics.Effect effect in modelMesh.Effects)
+                foreach (Effect effect in modelMesh.Effects)
                 {
-                    Microsoft.Xna.Framework.Graphics.BasicEffect basicEffect = (Microsoft.Xna.Framework.Graphics.BasicEffect)effect;
+                    BasicEffect basicEffect = (BasicEffect)effect;
                     basicEffect.EnableDefaultLighting();
                     basicEffect.TextureEnabled = true;
                     basicEffect.Texture = SkySphereTexture;
                     basicEffect.PreferPerPixelLighting = true;
                     basicEffect.DiffuseColor = color;
-                    basicEffect.World = rotation * Microsoft.Xna.Framework.Matrix.CreateScale(scale) * Microsoft.Xna.Framework.Matrix.CreateTranslation(pos);
+                    basicEffect.World = rotation * Matrix.CreateScale(scale) * Matrix.CreateTranslation(pos);
                     basicEffect.Projection = cameraProjectionMatrix;
                     basicEffect.View = cameraViewMatrix;
                 }
@@ -102,17 +106,17 @@ namespace GameStateManagement
             {
                 return;
             }
-            Microsoft.Xna.Framework.Input.GamePad.SetVibration(ControllingPlayer, 1.0f, 1.0f);
+            GamePad.SetVibration(ControllingPlayer, 1.0f, 1.0f);
             TimeSinceRumbleStarted = Millisecs;
         }
         void EndExplosionRumble()
         {
-            for (Microsoft.Xna.Framework.PlayerIndex playerIndex = Microsoft.Xna.Framework.PlayerIndex.One; playerIndex <= Microsoft.Xna.Framework.PlayerIndex.Four; playerIndex++)
+            for (PlayerIndex playerIndex = PlayerIndex.One; playerIndex <= PlayerIndex.Four; playerIndex++)
             {
-                Microsoft.Xna.Framework.Input.GamePad.SetVibration(playerIndex, 0, 0);
+                GamePad.SetVibration(playerIndex, 0, 0);
             }
         }
-        void CreateTankShardExplosion(Microsoft.Xna.Framework.Vector3 position, int fromWho)
+        void CreateTankShardExplosion(Vector3 position, int fromWho)
         {
             if (fromWho != 3 && fromWho != 4)
             {
@@ -136,7 +140,7 @@ namespace GameStateManagement
                 }
             }
         }
-        void CreateTankShard(Microsoft.Xna.Framework.Vector3 position, int FromWho)
+        void CreateTankShard(Vector3 position, int FromWho)
         {
             int randChance;
             float X;
@@ -189,7 +193,7 @@ namespace GameStateManagement
                     X *= 0.1f;
                     Y *= 0.1f;
                     Z *= 0.1f;
-                    item.velocity = new Microsoft.Xna.Framework.Vector3(X, Y, Z);
+                    item.velocity = new Vector3(X, Y, Z);
                     //Rotation and velocity
                     X = random.Next(5, 25);
                     X *= 0.01f;
@@ -209,26 +213,26 @@ namespace GameStateManagement
                     {
                         Z = -Z;
                     }
-                    item.rotation = new Microsoft.Xna.Framework.Vector3(X, Y, Z);
-                    item.rotation_velocity = new Microsoft.Xna.Framework.Vector3(X, Y, Z);
+                    item.rotation = new Vector3(X, Y, Z);
+                    item.rotation_velocity = new Vector3(X, Y, Z);
                     //Scale
-                    X = random.Next(15, GameplayScreen.NumBullets);
+                    X = random.Next(15, NumBullets);
                     X *= 0.01f;
-                    Y = random.Next(15, GameplayScreen.NumBullets);
+                    Y = random.Next(15, NumBullets);
                     Y *= 0.01f;
-                    Z = random.Next(15, GameplayScreen.NumBullets);
+                    Z = random.Next(15, NumBullets);
                     Z *= 0.01f;
-                    item.scale = new Microsoft.Xna.Framework.Vector3(X, Y, Z);
+                    item.scale = new Vector3(X, Y, Z);
                     averageScale = (item.scale.X + item.scale.Y + item.scale.Z) / 3;
                     item.velocity *= (3 - averageScale * 3);
                     item.velocity *= 0.45f;
                     if (FromWho == 1)
                     {
-                        item.color = new Microsoft.Xna.Framework.Vector3((float)random.NextDouble() / 2);
+                        item.color = new Vector3((float)random.NextDouble() / 2);
                     }
                     if (FromWho == 2)
                     {
-                        item.color = new Microsoft.Xna.Framework.Vector3(0.1f);
+                        item.color = new Vector3(0.1f);
                         item.color.Y = (float)random.NextDouble();
                         if (item.color.Y < 0.1f)
                         {
@@ -280,9 +284,9 @@ namespace GameStateManagement
                 }
             }
         }
-        Microsoft.Xna.Framework.Vector3 GetDestinationPosition()
+        Vector3 GetDestinationPosition()
         {
-            Microsoft.Xna.Framework.Vector3 destPos = Microsoft.Xna.Framework.Vector3.Zero;
+            Vector3 destPos = Vector3.Zero;
             int selectDestRand = random.Next(0, pivots.Count);
             if (pivots[selectDestRand].chrKind.ToString() != "5")
             {
@@ -298,15 +302,15 @@ namespace GameStateManagement
         {
             this.ScreenManager.GraphicsDevice.RenderState.AlphaBlendEnable = true;
             this.ScreenManager.GraphicsDevice.RenderState.AlphaTestEnable = true;
-            Microsoft.Xna.Framework.Graphics.GraphicsDevice device = ScreenManager.GraphicsDevice;
+            GraphicsDevice device = ScreenManager.GraphicsDevice;
             device.RenderState.AlphaBlendEnable = true;
-            device.RenderState.SourceBlend = Microsoft.Xna.Framework.Graphics.Blend.SourceAlpha;
-            device.RenderState.AlphaSourceBlend = Microsoft.Xna.Framework.Graphics.Blend.One;
-            device.RenderState.DestinationBlend = Microsoft.Xna.Framework.Graphics.Blend.InverseSourceAlpha;
-            device.RenderState.BlendFunction = Microsoft.Xna.Framework.Graphics.BlendFunction.Add;
-            device.RenderState.AlphaDestinationBlend = Microsoft.Xna.Framework.Graphics.Blend.InverseSourceAlpha;
+            device.RenderState.SourceBlend = Blend.SourceAlpha;
+            device.RenderState.AlphaSourceBlend = Blend.One;
+            device.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+            device.RenderState.BlendFunction = BlendFunction.Add;
+            device.RenderState.AlphaDestinationBlend = Blend.InverseSourceAlpha;
             device.RenderState.AlphaTestEnable = true;
-            device.RenderState.AlphaFunction = Microsoft.Xna.Framework.Graphics.CompareFunction.Greater;
+            device.RenderState.AlphaFunction = CompareFunction.Greater;
             device.RenderState.ReferenceAlpha = 0;
         }
         void SetRenderStatesForRegularDrawing()
@@ -410,9 +414,9 @@ namespace GameStateManagement
             }
             return output;
         }
-        Microsoft.Xna.Framework.Graphics.Texture2D GetGroundTexture()
+        Texture2D GetGroundTexture()
         {
-            Microsoft.Xna.Framework.Graphics.Texture2D ctext = GroundTex;
+            Texture2D ctext = GroundTex;
             if (CurrentWorld == 1)
             {
                 ctext = GroundTex2;
@@ -436,31 +440,31 @@ namespace GameStateManagement
             switch (CurrentWorld)
             {
                 case 1:
-                    blockModel = content.Load<Microsoft.Xna.Framework.Graphics.Model>("pyramid1");
-                    BlockTex1 = content.Load<Microsoft.Xna.Framework.Graphics.Texture>("pyramid tex 5");
+                    blockModel = content.Load<Model>("pyramid1");
+                    BlockTex1 = content.Load<Texture>("pyramid tex 5");
                     GroundTex = null;
-                    GroundTex = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Earth or Stone_01");
+                    GroundTex = content.Load<Texture2D>("Earth or Stone_01");
                     GroundSprite = null;
-                    GroundSprite = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, Microsoft.Xna.Framework.Vector3.Zero, GetGroundTexture(), Microsoft.Xna.Framework.Vector3.Up, 1.0f, Microsoft.Xna.Framework.Vector3.Forward, 3000, 3000, GroundSpriteTextureScale);
-                    GroundSprite.Move(new Microsoft.Xna.Framework.Vector3(0, -0.1f, 0));
+                    GroundSprite = new Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, Vector3.Zero, GetGroundTexture(), Vector3.Up, 1.0f, Vector3.Forward, 3000, 3000, GroundSpriteTextureScale);
+                    GroundSprite.Move(new Vector3(0, -0.1f, 0));
                     break;
                 case 3:
-                    blockModel = content.Load<Microsoft.Xna.Framework.Graphics.Model>("defaultblock");
-                    BlockTex1 = content.Load<Microsoft.Xna.Framework.Graphics.Texture>("blocktech2");
+                    blockModel = content.Load<Model>("defaultblock");
+                    BlockTex1 = content.Load<Texture>("blocktech2");
                     GroundTex = null;
-                    GroundTex = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("techworld_groundtex2");
+                    GroundTex = content.Load<Texture2D>("techworld_groundtex2");
                     GroundSprite = null;
-                    GroundSprite = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, Microsoft.Xna.Framework.Vector3.Zero, GetGroundTexture(), Microsoft.Xna.Framework.Vector3.Up, 1.0f, Microsoft.Xna.Framework.Vector3.Forward, 3000, 3000, 1500);
-                    GroundSprite.Move(new Microsoft.Xna.Framework.Vector3(0, -0.1f, 0));
+                    GroundSprite = new Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, Vector3.Zero, GetGroundTexture(), Vector3.Up, 1.0f, Vector3.Forward, 3000, 3000, 1500);
+                    GroundSprite.Move(new Vector3(0, -0.1f, 0));
                     break;
                 case 2:
-                    blockModel = content.Load<Microsoft.Xna.Framework.Graphics.Model>("snowman2");
-                    BlockTex1 = content.Load<Microsoft.Xna.Framework.Graphics.Texture>("snowroad");
+                    blockModel = content.Load<Model>("snowman2");
+                    BlockTex1 = content.Load<Texture>("snowroad");
                     GroundTex = null;
-                    GroundTex = (Microsoft.Xna.Framework.Graphics.Texture2D)BlockTex1;
+                    GroundTex = (Texture2D)BlockTex1;
                     GroundSprite = null;
-                    GroundSprite = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, Microsoft.Xna.Framework.Vector3.Zero, GetGroundTexture(), Microsoft.Xna.Framework.Vector3.Up, 1.0f, Microsoft.Xna.Framework.Vector3.Forward, 3000, 3000, 75);
-                    GroundSprite.Move(new Microsoft.Xna.Framework.Vector3(0, -0.1f, 0));
+                    GroundSprite = new Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, Vector3.Zero, GetGroundTexture(), Vector3.Up, 1.0f, Vector3.Forward, 3000, 3000, 75);
+                    GroundSprite.Move(new Vector3(0, -0.1f, 0));
                     foreach (Block item in blocks)
                     {
                         item.position.Y -= 1.5f;
@@ -471,9 +475,9 @@ namespace GameStateManagement
             for (int i = 0; i < tankShardPool.Length; i++)
             {
                 tankShardPool[i].Alive = true;
-                tankShardPool[i].position = new Microsoft.Xna.Framework.Vector3(0, -50, 0);
+                tankShardPool[i].position = new Vector3(0, -50, 0);
             }
-            foreach (GameplayScreen.Enemy c in enemies)
+            foreach (Enemy c in enemies)
             {
                 TotalShadowedModels += 1;
                 c.smID = TotalShadowedModels;
@@ -483,7 +487,7 @@ namespace GameStateManagement
                 sm.ID = c.smID;
                 sm.texture = enemyTexture;
                 sm.model = enemyModel;
-                sm.world = Microsoft.Xna.Framework.Matrix.CreateFromYawPitchRoll(c.rotation.Y, c.rotation.X, c.rotation.Z) * Microsoft.Xna.Framework.Matrix.CreateScale(3.5f) * Microsoft.Xna.Framework.Matrix.CreateTranslation(c.position);
+                sm.world = Matrix.CreateFromYawPitchRoll(c.rotation.Y, c.rotation.X, c.rotation.Z) * Matrix.CreateScale(3.5f) * Matrix.CreateTranslation(c.position);
                 shadowComponent.SetParameters(sm);
                 shadowedModels.Add(sm);
             }
@@ -499,23 +503,23 @@ namespace GameStateManagement
             float mult = 1;
             if (CurrentWorld == 3)
             {
-                SkySphereTexture = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("techworld_groundtex2");
+                SkySphereTexture = content.Load<Texture2D>("techworld_groundtex2");
                 mult = 20;
             }
             if (CurrentWorld != 3)
             {
-                SkySphereTexture = content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Clouds1");
+                SkySphereTexture = content.Load<Texture2D>("Clouds1");
             }
-            SkyboxSprite = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, new Microsoft.Xna.Framework.Vector3(0, 750, -3000), SkySphereTexture, Microsoft.Xna.Framework.Vector3.Backward, 1.0f, Microsoft.Xna.Framework.Vector3.Up, 6000, 2000, mult);
-            SkyboxSprite2 = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, new Microsoft.Xna.Framework.Vector3(-3000, 750, 0), SkySphereTexture, Microsoft.Xna.Framework.Vector3.Right, 1.0f, Microsoft.Xna.Framework.Vector3.Up, 6000, 2000, mult);
-            SkyboxSprite3 = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, new Microsoft.Xna.Framework.Vector3(3000, 750, 0), SkySphereTexture, Microsoft.Xna.Framework.Vector3.Left, 1.0f, Microsoft.Xna.Framework.Vector3.Up, 6000, 2000, mult);
-            SkyboxSprite4 = new GameStateManagement.Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, new Microsoft.Xna.Framework.Vector3(0, 750, 3000), SkySphereTexture, Microsoft.Xna.Framework.Vector3.Forward, 1.0f, Microsoft.Xna.Framework.Vector3.Up, 6000, 2000, mult);
+            SkyboxSprite = new Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, new Vector3(0, 750, -3000), SkySphereTexture, Vector3.Backward, 1.0f, Vector3.Up, 6000, 2000, mult);
+            SkyboxSprite2 = new Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, new Vector3(-3000, 750, 0), SkySphereTexture, Vector3.Right, 1.0f, Vector3.Up, 6000, 2000, mult);
+            SkyboxSprite3 = new Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, new Vector3(3000, 750, 0), SkySphereTexture, Vector3.Left, 1.0f, Vector3.Up, 6000, 2000, mult);
+            SkyboxSprite4 = new Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, new Vector3(0, 750, 3000), SkySphereTexture, Vector3.Forward, 1.0f, Vector3.Up, 6000, 2000, mult);
             shadowComponent.SetParameters(shadowedModels);
             shadowComponent.InitBlockInstances(ref blocks, CurrentWorld);
         }
         void SetPelletsToShadowedModels()
         {
-            foreach (GameplayScreen.Pellet item in pellets)
+            foreach (Pellet item in pellets)
             {
                 ShadowedModel sm = new ShadowedModel();
                 sm.CreateShadowMap = true;
@@ -523,20 +527,20 @@ namespace GameStateManagement
                 sm.model = pelletModel;
                 sm.texture = pelletTexture;
                 sm.ID = item.ID;
-                sm.world = Microsoft.Xna.Framework.Matrix.CreateTranslation(item.position);
+                sm.world = Matrix.CreateTranslation(item.position);
                 shadowedModels.Add(sm);
             }
         }
         void SetPowerupsToShadowedModels()
         {
-            foreach (GameplayScreen.PowerUp item in powerups)
+            foreach (PowerUp item in powerups)
             {
                 ShadowedModel sm = new ShadowedModel();
                 sm.CreateShadowMap = true;
                 sm.DrawWithShadowMap = true;
                 sm.ID = item.ID;
-                Microsoft.Xna.Framework.Graphics.Model model = powerupMoreBulletsModel;
-                Microsoft.Xna.Framework.Graphics.Texture2D tex = powerupMoreBulletsTexture;
+                Model model = powerupMoreBulletsModel;
+                Texture2D tex = powerupMoreBulletsTexture;
                 switch (item.Type)
                 {
                     case 1:
@@ -558,7 +562,7 @@ namespace GameStateManagement
                 }
                 sm.model = model;
                 sm.texture = tex;
-                sm.world = Microsoft.Xna.Framework.Matrix.CreateTranslation(item.position);
+                sm.world = Matrix.CreateTranslation(item.position);
                 shadowedModels.Add(sm);
             }
         }
