@@ -117,7 +117,7 @@ namespace GameStateManagement
 
             int LIFE_SIZEX = 34;
             int LIFE_SIZEY = 29;
-            int LIFE_BETWEEN = NumBullets;
+            int LIFE_BETWEEN = 50;
             int y2 = (int)(titleSafeArea.Y +
                 Font1.MeasureString("ABC123").Y * 3); // life y pos
             int INI_X2 = (int)Font1.MeasureString(lifeText).X;
@@ -127,7 +127,7 @@ namespace GameStateManagement
 
             int SPEED_SIZE_X = 18;
             int SPEED_SIZE_Y = 28;
-            int SPEED_BETWEEN = NumBullets;
+            int SPEED_BETWEEN = 50;
             
             int y3 = (int)(titleSafeArea.Y +
                 Font1.MeasureString("ABC123").Y * 6); // speed y pos
@@ -135,7 +135,7 @@ namespace GameStateManagement
 
             int BSPEED_SIZE_X = 40;
             int BSPEED_SIZE_Y = 30;
-            int BSPEED_BETWEEN = NumBullets;
+            int BSPEED_BETWEEN = 50;
 
             int y4 = (int)(titleSafeArea.Y +
                 Font1.MeasureString("ABC123").Y * 7.30f); // bullet speed y pos
@@ -155,7 +155,7 @@ namespace GameStateManagement
                     // Draw Ammo Slots
                     for (int i = 0; i < 3; i++)
                     {
-                        Rectangle ammoRect = new Rectangle(titleSafeArea.X + INI_X + NumBullets * i, y,
+                        Rectangle ammoRect = new Rectangle(titleSafeArea.X + INI_X + 50 * i, y,
                             AMMO_SIZE, AMMO_POS_Y);
                         spriteBatch.Draw(bulletImage, ammoRect,
                             new Color(AmmoColor.ToVector3().X, AmmoColor.ToVector3().Y,
@@ -176,7 +176,7 @@ namespace GameStateManagement
                         CalcAlpha(ref HUD_AmmoAlpha[i], ref HUD_AmmoDestAlpha[i], 0.085f, 0.085f);
 
 
-                        Rectangle ammoRect = new Rectangle(titleSafeArea.X + INI_X + NumBullets * i, y,
+                        Rectangle ammoRect = new Rectangle(titleSafeArea.X + INI_X + 50 * i, y,
                             AMMO_SIZE, AMMO_POS_Y);
                         spriteBatch.Draw(bulletImage, ammoRect,
                             new Color(AmmoColor2.ToVector3().X, AmmoColor2.ToVector3().Y,
@@ -351,7 +351,7 @@ namespace GameStateManagement
 
             int LIFE_SIZEX = 34;
             int LIFE_SIZEY = 29;
-            int LIFE_BETWEEN = NumBullets;
+            int LIFE_BETWEEN = 50;
             int y2 = (int)(titleSafeArea.Y +
                 Font1.MeasureString("ABC123").Y * 3); // life y pos
             int INI_X2 = (int)Font1.MeasureString(lifeText).X;
@@ -359,7 +359,7 @@ namespace GameStateManagement
 
             int SPEED_SIZE_X = 18;
             int SPEED_SIZE_Y = 28;
-            int SPEED_BETWEEN = NumBullets;
+            int SPEED_BETWEEN = 50;
             
             int y3 = (int)(titleSafeArea.Y +
                 Font1.MeasureString("ABC123").Y * 6); // speed y pos
@@ -367,7 +367,7 @@ namespace GameStateManagement
 
             int BSPEED_SIZE_X = 40;
             int BSPEED_SIZE_Y = 30;
-            int BSPEED_BETWEEN = NumBullets;
+            int BSPEED_BETWEEN = 50;
 
             int y4 = (int)(titleSafeArea.Y +
                 Font1.MeasureString("ABC123").Y * 7.30f); // bullet speed y pos
@@ -385,7 +385,7 @@ namespace GameStateManagement
                     // Draw Ammo Slots
                     for (int i = 0; i < 3; i++)
                     {
-                        Rectangle ammoRect = new Rectangle(titleSafeArea.X + INI_X + NumBullets * i, y,
+                        Rectangle ammoRect = new Rectangle(titleSafeArea.X + INI_X + 50 * i, y,
                             AMMO_SIZE, AMMO_POS_Y);
                         spriteBatch.Draw(bulletImage, ammoRect,
                             new Color(AmmoColor.ToVector3().X, AmmoColor.ToVector3().Y,
@@ -406,7 +406,7 @@ namespace GameStateManagement
                         CalcAlpha(ref HUD2_AmmoAlpha[i], ref HUD2_AmmoDestAlpha[i], 0.085f, 0.085f);
 
 
-                        Rectangle ammoRect = new Rectangle(titleSafeArea.X + INI_X + NumBullets * i, y,
+                        Rectangle ammoRect = new Rectangle(titleSafeArea.X + INI_X + 50 * i, y,
                             AMMO_SIZE, AMMO_POS_Y);
                         spriteBatch.Draw(bulletImage, ammoRect,
                             new Color(AmmoColor2.ToVector3().X, AmmoColor2.ToVector3().Y,

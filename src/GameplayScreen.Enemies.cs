@@ -75,7 +75,7 @@ namespace GameStateManagement
                     {
                         if (!DemoMode)
                         {
-                            for (int i = 0; i < NumBullets; i++)
+                            for (int i = 0; i < 50; i++)
                             {
                                 explosionParticles.AddParticle(player.position, new Vector3(0, 1, 0));
                             }
@@ -91,7 +91,7 @@ namespace GameStateManagement
                         }
                         else
                         {
-                            for (int i = 0; i < NumBullets; i++)
+                            for (int i = 0; i < 50; i++)
                             {
                                 explosionParticles.AddParticle(player.position, new Vector3(0, 1, 0));
                             }
@@ -829,7 +829,7 @@ namespace GameStateManagement
                                     bullethit = true;
                                     bulletType = 2;
 
-                                    SCORE += NumBullets;
+                                    SCORE += 50;
 
                                     foreach (Player player in players)
                                     {

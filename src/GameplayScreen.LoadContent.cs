@@ -495,7 +495,7 @@ namespace GameStateManagement
             if (GAME_LEVEL < 8)
                 tentativeFreq = 75;
             if (GAME_LEVEL < 6)
-                tentativeFreq = NumBullets;
+                tentativeFreq = 50;
             if (GAME_LEVEL < 4)
                 tentativeFreq = 20;
             if (GAME_LEVEL < 2)

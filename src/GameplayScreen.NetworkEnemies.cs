@@ -313,7 +313,7 @@ namespace GameStateManagement
                                         IDie = true;
                                         DeathType = 2;
 
-                                        SCORE += NumBullets;
+                                        SCORE += 50;
 
                                         foreach (Player p in players)
                                         {
@@ -596,7 +596,7 @@ namespace GameStateManagement
                                         IDie = true;
                                         DeathType = 2;
 
-                                        SCORE += NumBullets;
+                                        SCORE += 50;
 
                                         foreach (Player p in players)
                                         {

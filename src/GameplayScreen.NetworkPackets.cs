@@ -160,7 +160,7 @@ namespace GameStateManagement
                         {
                             // The host keeps the score: a kill made on the other console counts once.
                             if (IsHost && e.Alive && !e.NeedsToDie)
-                                SCORE += NumBullets;
+                                SCORE += 50;
                             e.NeedsToDie = true;
                         }
                     }

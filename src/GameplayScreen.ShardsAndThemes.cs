@@ -216,11 +216,11 @@ namespace GameStateManagement
                     item.rotation = new Vector3(X, Y, Z);
                     item.rotation_velocity = new Vector3(X, Y, Z);
                     //Scale
-                    X = random.Next(15, NumBullets);
+                    X = random.Next(15, 50);
                     X *= 0.01f;
-                    Y = random.Next(15, NumBullets);
+                    Y = random.Next(15, 50);
                     Y *= 0.01f;
-                    Z = random.Next(15, NumBullets);
+                    Z = random.Next(15, 50);
                     Z *= 0.01f;
                     item.scale = new Vector3(X, Y, Z);
                     averageScale = (item.scale.X + item.scale.Y + item.scale.Z) / 3;

@@ -660,7 +660,7 @@ namespace GameStateManagement
 							//change the camera a random amount
 							if (Millisecs>DemoCamera_TimeSinceChange + DemoCamera_ChangeDelay){
 							DemoCamera_TimeSinceChange = Millisecs;
-							DemoCamera_ChangeDelay=random.Next(1500, EnemyDirChangeMinDelay);
+							DemoCamera_ChangeDelay=random.Next(1500, 3000);
 							//new camera type
 							DemoCameraMode=random.Next(0, 3);
 								if (DemoCameraMode<1){
