@@ -121,13 +121,13 @@ namespace GameStateManagement
                 Plane floorPlane = new Plane(Vector3.Up, b.ShadowYoffset);
                 Vector3 _lightPos = lightPos;
 
-                if (CurrentWorld == 1)
+                if (CurrentWorld == WORLDTHEME_DESERT)
                 {
                     float angle = 1.25f;
                     _lightPos = (Vector3.Right * 1000 * (float)Math.Cos(angle) + Vector3.Forward * 1000 * (float)Math.Sin(angle)) + (Vector3.Up * 1500);
                 }
 
-                if (CurrentWorld == 2)
+                if (CurrentWorld == WORLDTHEME_SNOW)
                 {
                     float angle = 0.25f;
                     _lightPos = (Vector3.Right * 1000 * (float)Math.Cos(angle) + Vector3.Forward * 1000 * (float)Math.Sin(angle)) + (Vector3.Up * 1500);
@@ -140,12 +140,12 @@ namespace GameStateManagement
 
                 float shadowMax = 2f;
 
-                if (CurrentWorld == 1)
+                if (CurrentWorld == WORLDTHEME_DESERT)
                 {
                     shadowMax = 0.005f;
                 }
 
-                if (CurrentWorld == 2)
+                if (CurrentWorld == WORLDTHEME_SNOW)
                 {
                     shadowMax = 0.015f;
                 }

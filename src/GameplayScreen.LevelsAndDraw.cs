@@ -774,7 +774,7 @@ namespace GameStateManagement
                 shadowComponent.Draw(shadowedModels,GroundSprite,ScreenManager.GraphicsDevice.RenderState,debugCounter,ScreenManager.SpriteBatch);
                 
                 //Stars and sky
-                if (CurrentWorld == 3)
+                if (CurrentWorld == WORLDTHEME_TECH)
                 {
                     SkyboxSprite.Draw();//Draw the Stars
                     SkyboxSprite2.Draw();//Draw Clouds

@@ -438,12 +438,12 @@ namespace GameStateManagement
             worldModel.NumTilesU = 100f;
             worldModel.NumTilesV = 100f;
 
-            if (CurrentWorld == 1)
+            if (CurrentWorld == WORLDTHEME_DESERT)
             {
                 worldModel.NumTilesU = 25f;
                 worldModel.NumTilesV = 25f;
             }
-            if (CurrentWorld == 3)
+            if (CurrentWorld == WORLDTHEME_TECH)
             {
                 worldModel.NumTilesU = 250f;
                 worldModel.NumTilesV = 250f;

@@ -417,7 +417,7 @@ namespace GameStateManagement
         Texture2D GetGroundTexture()
         {
             Texture2D ctext = GroundTex;
-            if (CurrentWorld == 1)
+            if (CurrentWorld == WORLDTHEME_DESERT)
             {
                 ctext = GroundTex2;
             }
@@ -439,7 +439,7 @@ namespace GameStateManagement
             BlockTex1 = null;
             switch (CurrentWorld)
             {
-                case 1:
+                case WORLDTHEME_DESERT:
                     blockModel = content.Load<Model>("pyramid1");
                     BlockTex1 = content.Load<Texture>("pyramid tex 5");
                     GroundTex = null;
@@ -448,7 +448,7 @@ namespace GameStateManagement
                     GroundSprite = new Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, Vector3.Zero, GetGroundTexture(), Vector3.Up, 1.0f, Vector3.Forward, 3000, 3000, GroundSpriteTextureScale);
                     GroundSprite.Move(new Vector3(0, -0.1f, 0));
                     break;
-                case 3:
+                case WORLDTHEME_TECH:
                     blockModel = content.Load<Model>("defaultblock");
                     BlockTex1 = content.Load<Texture>("blocktech2");
                     GroundTex = null;
@@ -457,7 +457,7 @@ namespace GameStateManagement
                     GroundSprite = new Sprite(ScreenManager, cameraViewMatrix, cameraProjectionMatrix, Vector3.Zero, GetGroundTexture(), Vector3.Up, 1.0f, Vector3.Forward, 3000, 3000, 1500);
                     GroundSprite.Move(new Vector3(0, -0.1f, 0));
                     break;
-                case 2:
+                case WORLDTHEME_SNOW:
                     blockModel = content.Load<Model>("snowman2");
                     BlockTex1 = content.Load<Texture>("snowroad");
                     GroundTex = null;
@@ -467,7 +467,7 @@ namespace GameStateManagement
                     GroundSprite.Move(new Vector3(0, -0.1f, 0));
                     foreach (Block item in blocks)
                     {
-                        item.position.Y -= 1.5f;
+                        item.position.Y -= BlockMoveDownAmount;
                     }
                     break;
             }
@@ -501,12 +501,12 @@ namespace GameStateManagement
             SetPowerupsToShadowedModels();
             CreateGroundPlane();
             float mult = 1;
-            if (CurrentWorld == 3)
+            if (CurrentWorld == WORLDTHEME_TECH)
             {
                 SkySphereTexture = content.Load<Texture2D>("techworld_groundtex2");
                 mult = 20;
             }
-            if (CurrentWorld != 3)
+            if (CurrentWorld != WORLDTHEME_TECH)
             {
                 SkySphereTexture = content.Load<Texture2D>("Clouds1");
             }

@@ -28,7 +28,7 @@ namespace GameStateManagement
 			//cool cam stuff
 			if (CoolCam==true || EnemyCoolCam==true) {
 				//smooth shadows when cam is close
-				if (CurrentWorld==1){
+				if (CurrentWorld==WORLDTHEME_DESERT){
 					shadowComponent.IsCameraClose = true;
 				}
 
