@@ -269,9 +269,9 @@ namespace GameStateManagement
 			base.Update(gameTime, false, false);
 			}
 			
-				Tmp1 = true;
+				GameIsRunning = true;
 				if(DemoMode==false && IsActive==false && WaitingToBuy==false){
-				Tmp1=false;
+				GameIsRunning=false;
 				}
 
 			if (GAME_TYPE > 1){
@@ -284,7 +284,7 @@ namespace GameStateManagement
             cameraFrustum.Matrix = cameraViewMatrix * cameraShadowProjectionMatrix;
 				shadowComponent.Update(cameraFrustum, cameraViewMatrix, cameraShadowProjectionMatrix);
 					
-				if (Tmp1) {
+				if (GameIsRunning) {
 					
 				Millisecs = Millisecs+ gameTime.ElapsedGameTime.Milliseconds;
 					if (Waiting==false){
@@ -317,7 +317,7 @@ namespace GameStateManagement
                     }
 
 
-					if (Tmp1 == true && GAME_TYPE<3)
+					if (GameIsRunning == true && GAME_TYPE<3)
 					{
 							if(DemoMode==true){
 								Waiting=false;
@@ -648,15 +648,15 @@ namespace GameStateManagement
 							SkyboxSprite3.SetCamera(cameraViewMatrix);
 							SkyboxSprite4.SetCamera(cameraViewMatrix);
 							
-					Tmp2=false;
+					UseDemoCamera=false;
 					if(DemoMode==false){
 					if (!CoolCam && !EnemyCoolCam && !CameraIsReturning && Options_CameraTypeMode==2){
-					Tmp2=true;
+					UseDemoCamera=true;
 					}
 					}else{
-					Tmp2=true;
+					UseDemoCamera=true;
 					}
-					if(Tmp2==true){
+					if(UseDemoCamera==true){
 							//change the camera a random amount
 							if (Millisecs>DemoCamera_TimeSinceChange + DemoCamera_ChangeDelay){
 							DemoCamera_TimeSinceChange = Millisecs;

@@ -299,7 +299,7 @@ namespace GameStateManagement
         int GraphicsHUD_Player2_SpeedID;
         int GraphicsHUD_Player2_BulletSpeedID;
 
-        bool Tmp1 = true, Tmp2 = false;
+        bool GameIsRunning = true, UseDemoCamera = false;
         ContentManager content;
         SpriteFont gameFont;
         Model playerModel; 
