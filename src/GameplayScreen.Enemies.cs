@@ -1271,7 +1271,7 @@ namespace GameStateManagement
             blocks.Add(b);
         }
 
-        private void CreateBlock(int x, int y, bool iXPLODE)
+        private void CreateBlock(int x, int y, bool destructible)
         {
             Block b = new Block();
 

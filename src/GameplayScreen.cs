@@ -594,7 +594,7 @@ namespace GameStateManagement
         /// <summary>
         /// like the RandomCamera Screen
         /// </summary>
-        public GameplayScreen(bool ImAdEmo)
+        public GameplayScreen(bool isDemo)
         {
             TransitionOnTime = TimeSpan.FromSeconds(0.5);
             TransitionOffTime = TimeSpan.FromSeconds(0.5);
@@ -618,7 +618,7 @@ namespace GameStateManagement
         /// <summary>
         /// like the RandomCamera Screen
         /// </summary>
-        public GameplayScreen(bool ImAdEmo, int game_level, int currentWorld, int curWorldcounter, bool BaseInfo)
+        public GameplayScreen(bool isDemo, int game_level, int currentWorld, int curWorldcounter, bool waitForInputToBringBackMenu)
         {
             TransitionOnTime = TimeSpan.FromSeconds(0.5);
             TransitionOffTime = TimeSpan.FromSeconds(0.5);
@@ -635,7 +635,7 @@ namespace GameStateManagement
 
             DemoMode = true;
 
-            GameplayScreen_WaitForInputToBringBackMenu = BaseInfo;
+            GameplayScreen_WaitForInputToBringBackMenu = waitForInputToBringBackMenu;
             DoCoolCam = false;
             DoEnemyCoolCam = false;
 
