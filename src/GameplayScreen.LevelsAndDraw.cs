@@ -578,10 +578,10 @@ namespace GameStateManagement
         {
             EndExplosionRumble();
             GameIsPaused = true;
-            bool Boolsy = false;
+            bool isTwoPlayer = false;
             if (GAME_TYPE == 2)
-                Boolsy = true;
-            PauseMenuScreen pauseMenu = new PauseMenuScreen(networkSession, Boolsy, Player1Index, Player2Index, Player1GamerTag, Player2GamerTag);
+                isTwoPlayer = true;
+            PauseMenuScreen pauseMenu = new PauseMenuScreen(networkSession, isTwoPlayer, Player1Index, Player2Index, Player1GamerTag, Player2GamerTag);
             pauseMenu.Accepted += new EventHandler<EventArgs>(JustPaused);
             pauseMenu.Cancelled += new EventHandler<EventArgs>(JustPaused);
             graphicHUD.Pause();

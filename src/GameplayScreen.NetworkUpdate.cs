@@ -116,18 +116,18 @@ namespace GameStateManagement
             {
                 spriteBatch.Draw(blank, ProjectToMinimap(nextP.position, safeRect), new Color(Color.LightGreen, Minimap_Alpha));
             }
-            foreach (Enemy nextBlock in enemies)
+            foreach (Enemy nextE in enemies)
             {
-                if (nextBlock.Alive)
+                if (nextE.Alive)
                 {
-                    spriteBatch.Draw(blank, ProjectToMinimap(nextBlock.position, safeRect), new Color(Color.DarkRed, Minimap_Alpha));
+                    spriteBatch.Draw(blank, ProjectToMinimap(nextE.position, safeRect), new Color(Color.DarkRed, Minimap_Alpha));
                 }
             }
-            foreach (Bullet nextBlock in bullets)
+            foreach (Bullet nextB in bullets)
             {
-                if (nextBlock.Alive)
+                if (nextB.Alive)
                 {
-                    spriteBatch.Draw(blank, ProjectToMinimap(nextBlock.position, safeRect), new Color(Color.White, Minimap_Alpha));
+                    spriteBatch.Draw(blank, ProjectToMinimap(nextB.position, safeRect), new Color(Color.White, Minimap_Alpha));
                 }
             }
         }
@@ -394,12 +394,12 @@ namespace GameStateManagement
                 // Check for Pacifist achievement
                 if (ClientRecievedPellets && ClientRecievedPowerups)
                 {
-                    int living = 0;
+                    int deadEnemies = 0;
                     foreach (Enemy nextE in enemies)
                     {
-                        if (!nextE.Alive) living++;
+                        if (!nextE.Alive) deadEnemies++;
                     }
-                    if (living == 0) Pacifist = true;
+                    if (deadEnemies == 0) Pacifist = true;
                 }
                 // Update Enemy Cool Cam Status
                 if (ClientRecievedPellets && ClientRecievedPowerups)
@@ -457,12 +457,12 @@ namespace GameStateManagement
                             else NewLevel(null, null);
                         }
                     }
-                    bool pelletsleft = true;
+                    bool noPelletsLeft = true;
                     foreach (Pellet nextP in pellets)
                     {
-                        if (nextP.Alive) pelletsleft = false;
+                        if (nextP.Alive) noPelletsLeft = false;
                     }
-                    if (pelletsleft)
+                    if (noPelletsLeft)
                     {
                         GAME_LEVEL++;
                         SCORE += Time;

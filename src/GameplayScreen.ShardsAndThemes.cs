@@ -332,7 +332,7 @@ namespace GameStateManagement
         {
             string output = "";
             int currWorld = 0;
-            for (int crap = 0; crap < GAME_LEVEL; crap++)
+            for (int level = 0; level < GAME_LEVEL; level++)
             {
                 currWorld++;
                 if (currWorld > 3)

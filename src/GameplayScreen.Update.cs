@@ -158,16 +158,16 @@ namespace GameStateManagement
 			if (DemoMode==false) {
             if (GAME_TYPE == 1)
             {
-                int Dude = 0;
+                int deadPlayers = 0;
                 foreach (Player p in players)
                 {
                     if (!p.Alive)
                     {
-                        Dude++;
+                        deadPlayers++;
                     }
                 }
 
-                if (Dude > 0)
+                if (deadPlayers > 0)
                 {
 					BackgroundMusicComponent.SetDestVolume(0);
                 }
@@ -184,11 +184,11 @@ namespace GameStateManagement
 			}
 			}
 
-			bool dude2 = false;
-			bool dude3 = false;
+			bool anyInvincible = false;
+			bool anyAwaitingRespawn = false;
 			foreach (Player p in players){
 					if (p.InvincabilityTime>TimeSpan.FromMilliseconds(0) && p.Alive==true){
-					dude2 = true;
+					anyInvincible = true;
 					p.Invincible=true;
 					
 					float time = GetCurrentInvinTime((int)p.InvincabilityTime.TotalMilliseconds);
@@ -201,16 +201,16 @@ namespace GameStateManagement
 						p.Invincible=false;
 					}
 				if(p.Alive==false && p.Lives>0){
-				dude3 = true;	
+				anyAwaitingRespawn = true;	
 				}
 				}
 				//bloom
 				BloomSettings targetSettings;
 				targetSettings = BloomSettings.PresetSettings[0];
 				
-				if(dude2){
+				if(anyInvincible){
 					targetSettings = BloomSettings.PresetSettings[1];
-				}else if (dude3){
+				}else if (anyAwaitingRespawn){
 					targetSettings = BloomSettings.PresetSettings[2];
 				}
 				if(currentBloomSetting.BaseIntensity < targetSettings.BaseIntensity){
