@@ -606,8 +606,8 @@ namespace GameStateManagement
 
             float height = ScreenManager.Font.MeasureString("ABC123").Y + 5;
             SpriteFont tempFont = HUDfont;
-            int tempInt = 75;
-            int tempInt2 = 130;
+            int iconSpacing = 75;
+            int iconOffset = 130;
 
             if (DemoMode == false)
             {
@@ -615,23 +615,23 @@ namespace GameStateManagement
                 titleSafeRectangle.X = titleSafeRectangle.X + 10;
 #endif
                 GraphicsHUD_Player1_NameID = graphicHUD.AddHUDElement(Player1GamerTag, tankImage,
-                    new Vector2(titleSafeRectangle.X, titleSafeRectangle.Y + height * 0), tempFont, tempInt2, tempInt,
+                    new Vector2(titleSafeRectangle.X, titleSafeRectangle.Y + height * 0), tempFont, iconOffset, iconSpacing,
                     0.015f, 0.02f, 1f, 0, 0, GraphicHUD.SpriteDirection.ToRight, new Color(0, 218, 0), new Color(0, 218, 0), true);
 
                 GraphicsHUD_Player1_LiveID = graphicHUD.AddHUDElement("Lives ", tankImage,
-                    new Vector2(titleSafeRectangle.X, titleSafeRectangle.Y + height * 1), tempFont, tempInt2, tempInt,
+                    new Vector2(titleSafeRectangle.X, titleSafeRectangle.Y + height * 1), tempFont, iconOffset, iconSpacing,
                     0.015f, 0.02f, 0.5f, 3, 3, GraphicHUD.SpriteDirection.ToRight, new Color(0, 218, 0), new Color(0, 218, 0), false);
 
                 GraphicsHUD_Player1_AmmoID = graphicHUD.AddHUDElement("Ammo ", bulletImage,
-                    new Vector2(titleSafeRectangle.X, titleSafeRectangle.Y + height * 3), tempFont, tempInt2, tempInt,
+                    new Vector2(titleSafeRectangle.X, titleSafeRectangle.Y + height * 3), tempFont, iconOffset, iconSpacing,
                     0.015f, 0.02f, 0.66f, 1, 3, GraphicHUD.SpriteDirection.ToRight, Color.White, Color.BurlyWood, true);
 
                 GraphicsHUD_Player1_SpeedID = graphicHUD.AddHUDElement("Speed ", speedImage,
-                    new Vector2(titleSafeRectangle.X, titleSafeRectangle.Y + height * 5), tempFont, tempInt2, tempInt,
+                    new Vector2(titleSafeRectangle.X, titleSafeRectangle.Y + height * 5), tempFont, iconOffset, iconSpacing,
                     0.015f, 0.02f, 0.3f, 1, 3, GraphicHUD.SpriteDirection.ToRight, Color.White, Color.Yellow, true);
 
                 GraphicsHUD_Player1_BulletSpeedID = graphicHUD.AddHUDElement("Bullet Speed ", bspeedImage,
-                    new Vector2(titleSafeRectangle.X, titleSafeRectangle.Y + height * 7), tempFont, tempInt2, tempInt,
+                    new Vector2(titleSafeRectangle.X, titleSafeRectangle.Y + height * 7), tempFont, iconOffset, iconSpacing,
                     0.015f, 0.02f, 0.66f, 1, 3, GraphicHUD.SpriteDirection.ToRight, Color.White, Color.Red, true);
 
 #if WINDOWS
@@ -640,25 +640,25 @@ namespace GameStateManagement
                 if (GAME_TYPE > 1)
                 {
                     float width = tempFont.MeasureString("Bullet Speed:").X;
-                    tempInt2 = 70;
+                    iconOffset = 70;
                     GraphicsHUD_Player2_NameID = graphicHUD.AddHUDElement(Player2GamerTag, tankImage,
-                        new Vector2(titleSafeRectangle.X + titleSafeRectangle.Width - tempFont.MeasureString(Player2GamerTag).X, titleSafeRectangle.Y + height * 0), tempFont, tempInt2, tempInt,
+                        new Vector2(titleSafeRectangle.X + titleSafeRectangle.Width - tempFont.MeasureString(Player2GamerTag).X, titleSafeRectangle.Y + height * 0), tempFont, iconOffset, iconSpacing,
                         0.015f, 0.02f, 0.5f, 0, 0, GraphicHUD.SpriteDirection.ToLeft, new Color(0, 218, 0), new Color(0, 218, 0), true);
 
                     GraphicsHUD_Player2_LiveID = graphicHUD.AddHUDElement("Lives", tankImage,
-                        new Vector2(rX("Lives"), titleSafeRectangle.Y + height * 1), tempFont, tempInt2, tempInt,
+                        new Vector2(rX("Lives"), titleSafeRectangle.Y + height * 1), tempFont, iconOffset, iconSpacing,
                         0.015f, 0.02f, 0.5f, 3, 3, GraphicHUD.SpriteDirection.ToLeft, new Color(168, 200, 255), new Color(168, 200, 255), false);
 
                     GraphicsHUD_Player2_AmmoID = graphicHUD.AddHUDElement("Ammo", bulletImage,
-                        new Vector2(rX("Ammo"), titleSafeRectangle.Y + height * 3), tempFont, tempInt2, tempInt,
+                        new Vector2(rX("Ammo"), titleSafeRectangle.Y + height * 3), tempFont, iconOffset, iconSpacing,
                         0.015f, 0.02f, 0.66f, 1, 3, GraphicHUD.SpriteDirection.ToLeft, Color.White, Color.BurlyWood, true);
 
                     GraphicsHUD_Player2_SpeedID = graphicHUD.AddHUDElement("Speed", speedImage,
-                        new Vector2(rX("Speed"), titleSafeRectangle.Y + height * 5), tempFont, tempInt2, tempInt,
+                        new Vector2(rX("Speed"), titleSafeRectangle.Y + height * 5), tempFont, iconOffset, iconSpacing,
                         0.015f, 0.02f, 0.3f, 1, 3, GraphicHUD.SpriteDirection.ToLeft, Color.White, Color.Yellow, true);
 
                     GraphicsHUD_Player2_BulletSpeedID = graphicHUD.AddHUDElement("Bullet Speed", bspeedImage,
-                        new Vector2(rX("Bullet Speed"), titleSafeRectangle.Y + height * 7), tempFont, tempInt2, tempInt,
+                        new Vector2(rX("Bullet Speed"), titleSafeRectangle.Y + height * 7), tempFont, iconOffset, iconSpacing,
                         0.015f, 0.02f, 0.66f, 1, 3, GraphicHUD.SpriteDirection.ToLeft, Color.White, Color.Red, true);
                 }
 
