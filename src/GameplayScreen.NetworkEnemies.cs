@@ -826,28 +826,28 @@ namespace GameStateManagement
         #region Input (Client)
         Direction ReadInput_GetDirection(GamePadState gamePad, Direction curDir)
         {
-            Direction _newGreenDir = curDir;
+            Direction newDir = curDir;
 
             float DeadZone = .5f;
 
             if (gamePad.ThumbSticks.Left.X < -DeadZone || gamePad.IsButtonDown(Buttons.DPadLeft))
             {
-                _newGreenDir = Direction.Left;
+                newDir = Direction.Left;
             }
             if (gamePad.ThumbSticks.Left.X > DeadZone || gamePad.IsButtonDown(Buttons.DPadRight))
             {
-                _newGreenDir = Direction.Right;
+                newDir = Direction.Right;
             }
             if (gamePad.ThumbSticks.Left.Y < -DeadZone || gamePad.IsButtonDown(Buttons.DPadDown))
             {
-                _newGreenDir = Direction.Up;
+                newDir = Direction.Up;
             }
             if (gamePad.ThumbSticks.Left.Y > DeadZone || gamePad.IsButtonDown(Buttons.DPadUp))
             {
-                _newGreenDir = Direction.Down;
+                newDir = Direction.Down;
             }
 
-            return _newGreenDir;
+            return newDir;
         }
 
         bool ReadInput_GetShoot(GamePadState gamePad, int id)
