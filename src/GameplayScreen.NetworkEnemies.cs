@@ -804,7 +804,7 @@ namespace GameStateManagement
         // ENEMY INFO
         private void WriteNetworkPacket_Enemies()
         {
-            packetWriter.Write(30);
+            packetWriter.Write((int)RecieveMode.UPDATE_SCORE);
 
             packetWriter.Write(SCORE);
 

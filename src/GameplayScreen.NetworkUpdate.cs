@@ -376,7 +376,7 @@ namespace GameStateManagement
                         WriteNetworkPacket_Enemies();
                         gamer.SendData(packetWriter, SendDataOptions.InOrder);
                         // Player data goes in its own packet 45
-                        packetWriter.Write(45);
+                        packetWriter.Write((int)RecieveMode.SOMEONE_DIED);
                         foreach (Player player in players) // add player data for Host->Client message
                         {
                             packetWriter.Write(player.PlayerID);
