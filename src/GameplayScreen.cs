@@ -299,7 +299,7 @@ namespace GameStateManagement
         int GraphicsHUD_Player2_SpeedID;
         int GraphicsHUD_Player2_BulletSpeedID;
 
-        bool Tmp1 = true, Tmp2 = false;
+        bool GameIsRunning = true, UseDemoCamera = false;
         ContentManager content;
         SpriteFont gameFont;
         Model playerModel; 
@@ -594,7 +594,7 @@ namespace GameStateManagement
         /// <summary>
         /// like the RandomCamera Screen
         /// </summary>
-        public GameplayScreen(bool ImAdEmo)
+        public GameplayScreen(bool isDemo)
         {
             TransitionOnTime = TimeSpan.FromSeconds(0.5);
             TransitionOffTime = TimeSpan.FromSeconds(0.5);
@@ -618,7 +618,7 @@ namespace GameStateManagement
         /// <summary>
         /// like the RandomCamera Screen
         /// </summary>
-        public GameplayScreen(bool ImAdEmo, int game_level, int currentWorld, int curWorldcounter, bool BaseInfo)
+        public GameplayScreen(bool isDemo, int game_level, int currentWorld, int curWorldcounter, bool waitForInputToBringBackMenu)
         {
             TransitionOnTime = TimeSpan.FromSeconds(0.5);
             TransitionOffTime = TimeSpan.FromSeconds(0.5);
@@ -635,7 +635,7 @@ namespace GameStateManagement
 
             DemoMode = true;
 
-            GameplayScreen_WaitForInputToBringBackMenu = BaseInfo;
+            GameplayScreen_WaitForInputToBringBackMenu = waitForInputToBringBackMenu;
             DoCoolCam = false;
             DoEnemyCoolCam = false;
 

@@ -1,6 +1,6 @@
 #region File Description
 //-----------------------------------------------------------------------------
-// GameplayScreen.cs
+// GameplayScreen.LevelsAndDraw.cs
 //-----------------------------------------------------------------------------
 #endregion
 
@@ -578,10 +578,10 @@ namespace GameStateManagement
         {
             EndExplosionRumble();
             GameIsPaused = true;
-            bool Boolsy = false;
+            bool isTwoPlayer = false;
             if (GAME_TYPE == 2)
-                Boolsy = true;
-            PauseMenuScreen pauseMenu = new PauseMenuScreen(networkSession, Boolsy, Player1Index, Player2Index, Player1GamerTag, Player2GamerTag);
+                isTwoPlayer = true;
+            PauseMenuScreen pauseMenu = new PauseMenuScreen(networkSession, isTwoPlayer, Player1Index, Player2Index, Player1GamerTag, Player2GamerTag);
             pauseMenu.Accepted += new EventHandler<EventArgs>(JustPaused);
             pauseMenu.Cancelled += new EventHandler<EventArgs>(JustPaused);
             graphicHUD.Pause();
@@ -619,7 +619,7 @@ namespace GameStateManagement
             renderState.AlphaFunction = CompareFunction.Always;
             renderState.AlphaSourceBlend = Blend.One;
             renderState.AlphaTestEnable = false;
-            renderState.BlendFactor = Microsoft.Xna.Framework.Graphics.Color.White;
+            renderState.BlendFactor = Color.White;
             renderState.BlendFunction = BlendFunction.Add;
             renderState.ColorWriteChannels = ColorWriteChannels.None;
             renderState.ColorWriteChannels1 = ColorWriteChannels.None;
@@ -663,7 +663,7 @@ namespace GameStateManagement
             renderState.AlphaFunction = CompareFunction.Always;
             renderState.AlphaSourceBlend = Blend.One;
             renderState.AlphaTestEnable = false;
-            renderState.BlendFactor = Microsoft.Xna.Framework.Graphics.Color.White;
+            renderState.BlendFactor = Color.White;
             renderState.BlendFunction = BlendFunction.Add;
             renderState.ColorWriteChannels = ColorWriteChannels.All;
             renderState.ColorWriteChannels1 = ColorWriteChannels.All;
@@ -774,7 +774,7 @@ namespace GameStateManagement
                 shadowComponent.Draw(shadowedModels,GroundSprite,ScreenManager.GraphicsDevice.RenderState,debugCounter,ScreenManager.SpriteBatch);
                 
                 //Stars and sky
-                if (CurrentWorld == 3)
+                if (CurrentWorld == WORLDTHEME_TECH)
                 {
                     SkyboxSprite.Draw();//Draw the Stars
                     SkyboxSprite2.Draw();//Draw Clouds

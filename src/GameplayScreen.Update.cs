@@ -28,7 +28,7 @@ namespace GameStateManagement
 			//cool cam stuff
 			if (CoolCam==true || EnemyCoolCam==true) {
 				//smooth shadows when cam is close
-				if (CurrentWorld==1){
+				if (CurrentWorld==WORLDTHEME_DESERT){
 					shadowComponent.IsCameraClose = true;
 				}
 
@@ -158,16 +158,16 @@ namespace GameStateManagement
 			if (DemoMode==false) {
             if (GAME_TYPE == 1)
             {
-                int Dude = 0;
+                int deadPlayers = 0;
                 foreach (Player p in players)
                 {
                     if (!p.Alive)
                     {
-                        Dude++;
+                        deadPlayers++;
                     }
                 }
 
-                if (Dude > 0)
+                if (deadPlayers > 0)
                 {
 					BackgroundMusicComponent.SetDestVolume(0);
                 }
@@ -184,11 +184,11 @@ namespace GameStateManagement
 			}
 			}
 
-			bool dude2 = false;
-			bool dude3 = false;
+			bool anyInvincible = false;
+			bool anyAwaitingRespawn = false;
 			foreach (Player p in players){
 					if (p.InvincabilityTime>TimeSpan.FromMilliseconds(0) && p.Alive==true){
-					dude2 = true;
+					anyInvincible = true;
 					p.Invincible=true;
 					
 					float time = GetCurrentInvinTime((int)p.InvincabilityTime.TotalMilliseconds);
@@ -201,16 +201,16 @@ namespace GameStateManagement
 						p.Invincible=false;
 					}
 				if(p.Alive==false && p.Lives>0){
-				dude3 = true;	
+				anyAwaitingRespawn = true;	
 				}
 				}
 				//bloom
 				BloomSettings targetSettings;
 				targetSettings = BloomSettings.PresetSettings[0];
 				
-				if(dude2){
+				if(anyInvincible){
 					targetSettings = BloomSettings.PresetSettings[1];
-				}else if (dude3){
+				}else if (anyAwaitingRespawn){
 					targetSettings = BloomSettings.PresetSettings[2];
 				}
 				if(currentBloomSetting.BaseIntensity < targetSettings.BaseIntensity){
@@ -269,9 +269,9 @@ namespace GameStateManagement
 			base.Update(gameTime, false, false);
 			}
 			
-				Tmp1 = true;
+				GameIsRunning = true;
 				if(DemoMode==false && IsActive==false && WaitingToBuy==false){
-				Tmp1=false;
+				GameIsRunning=false;
 				}
 
 			if (GAME_TYPE > 1){
@@ -284,7 +284,7 @@ namespace GameStateManagement
             cameraFrustum.Matrix = cameraViewMatrix * cameraShadowProjectionMatrix;
 				shadowComponent.Update(cameraFrustum, cameraViewMatrix, cameraShadowProjectionMatrix);
 					
-				if (Tmp1) {
+				if (GameIsRunning) {
 					
 				Millisecs = Millisecs+ gameTime.ElapsedGameTime.Milliseconds;
 					if (Waiting==false){
@@ -317,7 +317,7 @@ namespace GameStateManagement
                     }
 
 
-					if (Tmp1 == true && GAME_TYPE<3)
+					if (GameIsRunning == true && GAME_TYPE<3)
 					{
 							if(DemoMode==true){
 								Waiting=false;
@@ -648,19 +648,19 @@ namespace GameStateManagement
 							SkyboxSprite3.SetCamera(cameraViewMatrix);
 							SkyboxSprite4.SetCamera(cameraViewMatrix);
 							
-					Tmp2=false;
+					UseDemoCamera=false;
 					if(DemoMode==false){
 					if (!CoolCam && !EnemyCoolCam && !CameraIsReturning && Options_CameraTypeMode==2){
-					Tmp2=true;
+					UseDemoCamera=true;
 					}
 					}else{
-					Tmp2=true;
+					UseDemoCamera=true;
 					}
-					if(Tmp2==true){
+					if(UseDemoCamera==true){
 							//change the camera a random amount
 							if (Millisecs>DemoCamera_TimeSinceChange + DemoCamera_ChangeDelay){
 							DemoCamera_TimeSinceChange = Millisecs;
-							DemoCamera_ChangeDelay=random.Next(1500, EnemyDirChangeMinDelay);
+							DemoCamera_ChangeDelay=random.Next(1500, 3000);
 							//new camera type
 							DemoCameraMode=random.Next(0, 3);
 								if (DemoCameraMode<1){
