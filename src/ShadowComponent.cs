@@ -296,19 +296,11 @@ namespace GameStateManagement
         }
 
         /// <summary>
-        /// Hides every dead block the way UpdateBlockInstances does, indexed by its list position.
+        /// Hides every dead block, indexed by its list position, through UpdateBlockInstances.
         /// </summary>
         public void RemoveInstancedBlockModel(List<Block> blocks, int id)
         {
-            for (int i = 0; i < blocks.Count; i++)
-            {
-                if (blocks[i].Alive == false)
-                {
-                    blockInstanceTransforms[i] =
-                        Matrix.CreateScale(0.000001f) *
-                        Matrix.CreateTranslation(new Vector3(0, -100, 0));
-                }
-            }
+            UpdateBlockInstances(ref blocks);
         }
 
         /// <summary>
